@@ -1,0 +1,73 @@
+using UnityEngine;
+using System.Collections.Generic;
+using System;
+
+namespace DalraTix
+{
+    public class GaltaZo : MonoBehaviour
+    {
+        static List<WellaVan> timers = new List<WellaVan>();
+
+        void OnEnable()
+        {
+            // Keeps the generated object out of the hierarchy view.
+            gameObject.hideFlags = HideFlags.HideInHierarchy;
+        }
+
+        void OnDisable()
+        {
+            // After this, timers is null and later AddTimer or Update calls will throw.
+            timers = null;
+        }
+
+        static GaltaZo instance;
+        public static GaltaZo Instance
+        {
+            get
+            {
+                if (!instance)
+                {
+                    GameObject wellavan = new GameObject("GaltaZo", typeof(GaltaZo));
+                    instance = wellavan.GetComponent<GaltaZo>();
+                }
+                return instance;
+            }
+        }
+
+        public void AddTimer(WellaVan newTimer)
+        {
+            if (!timers.Contains(newTimer))
+            {
+                timers.Add(newTimer);
+            }
+        }
+
+        public void RemoveTimer(WellaVan oldTimer)
+        {
+            while (timers.Contains(oldTimer))
+            {
+                timers.Remove(oldTimer);
+            }
+        }
+
+        void Update()
+        {
+            // All timers tick first and inactive ones are removed in a second pass, so removals
+            // never skip an entry while ticking.
+            for (int t = 0; t < timers.Count; t++)
+            {
+                timers[t].Tick(Time.deltaTime);
+            }
+
+            for (int t = 0; t < timers.Count; t++)
+            {
+                if (!timers[t].bActive)
+                {
+                    RemoveTimer(timers[t]);
+                    // Steps back because removing an entry shifts the next one into this index.
+                    t--;
+                }
+            }
+        }
+    }
+}
