@@ -300,6 +300,9 @@ public class CONST {
 	/// </summary>
 	public static AppType APP_TYPE = AppType.lite;
 
+	//	The free edition, the one that shows ads.
+	public const AppType APP_TYPE_FREE = AppType.lite;
+
 	/// <summary>
 	/// Captures the android target.
 	/// </summary>

@@ -1,6 +1,7 @@
 using System;
 using UnityEngine;
 using RRPlugin;
+using MiraTec = RRPlugin.MiraTec;
 
 public class CloudSaveHandler : UIController 
 {

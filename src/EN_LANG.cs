@@ -681,4 +681,12 @@ public class EN_LANG
     public static string LITE_TO_FULL = "popup_lite_to_full_text";
     
     public static string IAP_RESTORED = "popup_inapp_restore_text";
+
+    public static string POPUP_BTN_OK = "popup_btn_ok";
+    public static string POPUP_INAPP_ERROR_TEXT = "popup_inapp_error_text";
+    public static string POPUP_NOT_VALID_TEXT = "popup_not_valid_text";
+    public static string POPUP_SUCESSFUL_TITLE = "popup_sucessful_title";
+    public static string POPUP_WARNING_TITLE = "popup_warning_title";
+    public static string TEXT_ENABLE_GC = "text_enable_gc";
+    public static string TEXT_ENABLE_GC_BODY = "text_enable_gc_body";
 }

@@ -147,7 +147,7 @@ public class ExtrasMenuHandler : UIController
         NextPopup();
 
         //Ads
-        if (CONST.APP_TYPE == APPTYPE.FULL && !isTV && RRMediationController.IsVaild())
+        if (CONST.APP_TYPE == AppType.full && !isTV && RRMediationController.IsVaild())
         {
             if (RREtcetera.isLargeDevice())
             {

@@ -140,11 +140,11 @@ public class GAME_SETTINGS
     {
         get
         {
-            return MadSkateboarder2.SkateboardPlayerProfileManager.Instance.GetCurrentProfile().CurrentLanguage;
+            return SkateboardPlayerProfileManager.Instance.GetCurrentProfile().CurrentLanguage;
         }
         set
         {
-            MadSkateboarder2.SkateboardPlayerProfileManager.Instance.GetCurrentProfile().CurrentLanguage = value;
+            SkateboardPlayerProfileManager.Instance.GetCurrentProfile().CurrentLanguage = value;
         }
     }
 }

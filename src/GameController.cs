@@ -370,7 +370,7 @@ public class GameController : MonoBehaviour {
     /// device that is not Amazon TV or Google TV.
     /// </summary>
     bool AreAdsAvailable() {
-        return (CONST.APP_VERSION_TYPE == AppVersionType.DEFAULT &&
+        return (CONST.APP_VERSION_TYPE == AppType.lite &&
                 DorbeBex.DorbeBexs.GetInstance() != null &&
                 DorbeBex.DorbeBexs.GetInstance().MediationController != null &&
                 DorbeBex.DorbeBexs.GetInstance().MediationController.IsImplemented() &&

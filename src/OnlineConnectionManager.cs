@@ -27,7 +27,7 @@ public class OnlineConnectionManager : UIController
         public int ShoeIndex = 0;
     }
     public static MultiplayerOpponent multiplayerOpponent = new MultiplayerOpponent();
-    private string serverName = "203.0.113.10";
+    private string serverName = Environment.GetEnvironmentVariable("SFS_SERVER_HOST") ?? "127.0.0.1";
     private int serverPort = 9933;
     private string zone = "Skateparty3";
     public static bool SHOW_ACTIVITY = true;

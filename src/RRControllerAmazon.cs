@@ -45,7 +45,7 @@ public class RRControllerAmazon : RRControllerBase
     private eJoyStickAxisState[] m_AxisList = new eJoyStickAxisState[10];
 
     //다른 컨트롤러와 연계로 할당
-    RRInput.eInputEvent evt = new RRInput.eInputEvent();
+    eInputEvent evt = new eInputEvent();
     public RRControllerAmazon()
     {
         // Only these four axes are tracked and stepped each frame. Their indices must be under 10
@@ -79,9 +79,9 @@ public class RRControllerAmazon : RRControllerBase
         return false;
     }
 
-    public override RRInput.eControllerType Type()
+    public override eControllerType Type()
     {
-        return RRInput.eControllerType.Joystick;
+        return eControllerType.Joystick;
     }
 
     public override bool HasActivity()

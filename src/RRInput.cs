@@ -41,7 +41,7 @@ public class RRInput : MonoBehaviour {
 		Action14,
 		Action15,
 		Action16,
-		Qty
+		Max
 	}
 	
 	public enum eAxis {
@@ -55,7 +55,7 @@ public class RRInput : MonoBehaviour {
 		Axis7,
 		Axis8,
 		Axis9,
-		Qty
+		Max
 	}
 
 	private List<RRControllerBase> m_arControllers = new List<RRControllerBase>();

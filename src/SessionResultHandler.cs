@@ -465,7 +465,7 @@ public class SessionResultHandler : UIController
 		
 		// Hide Kamcord Share button if necessary
 		if(currentProfile.VideoSharing == ToggleValue.OFF ||
-		   SkateboardQualitySettings.Instance.GetCurrentQuality().VideoRecording.GetValue() == ToggleValue.OFF ||
+		   SkateboardQualitySettings.Instance.GetCurrentQuality().VideoRecording.GetValue() == eVideoRecordingSetting.OFF ||
 		   !RRPlugins.GetInstance().Recorder.IsSupported() ||
 		   hasUploadedVideo )
 		{

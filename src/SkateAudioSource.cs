@@ -61,14 +61,14 @@ public class SkateAudioSource : MonoBehaviour
 			switch (m_state)
 			{
 			case eState.normal:
-				if (CONST.GAME_STATE == CONST.eGameState.paused)
+				if (CONST.GAME_STATE == GameState.PAUSED)
 				{
 					m_audioSource.volume = 0.0f;
 					m_state = eState.paused;
 				}
 				break;
 			case eState.paused:
-				if (CONST.GAME_STATE != CONST.eGameState.paused)
+				if (CONST.GAME_STATE != GameState.PAUSED)
 				{
 					UpdateVolume();
 					m_state = eState.normal;

@@ -35,7 +35,7 @@ public class SkateboardObjectiveSecretArea : SkateboardObjective
             currentProfile.UnlockObjective(levelIndex, objectiveIndex);
             // The level-progress flag is set only in campaign mode. Other modes only record the
             // unlock.
-            if (CONST.GAME_MODE == CONST.GameMode.CAMPAIGN)
+            if (CONST.GAME_MODE == GameMode.Career)
                 currentProfile.GetLevelProgress(currentProfile.CurrentLevelIndex).isSecretAreaFound = true;
 
             if (SkateboardObjectiveManager.SecretAreaCompleted != null)

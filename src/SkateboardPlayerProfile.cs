@@ -1274,7 +1274,7 @@ public class SkateboardPlayerProfile
             RRPlugin.MiraTec.RRSingleton<SkateboardAchievementManager>.Instance.Initialize(this);
             
             // Update app type only for multi app installations:
-            if (CONST.APP_VERSION_TYPE == eAppVersionType.multi)
+            if (CONST.APP_VERSION_TYPE == AppType.lite)
             {
                 // Reading IsFullPurchased here may also consume the KEY_APP_TYPE preference.
                 CONST.APP_TYPE = IsFullPurchased ? AppType.full : AppType.lite;

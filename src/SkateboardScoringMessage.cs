@@ -37,6 +37,7 @@ public class SkateboardScoringMessage
 		balance_lost,
 		balance,
 		special_trick,
+		missed_shot,
 
 		qty
 	};

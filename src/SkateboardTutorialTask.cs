@@ -16,7 +16,7 @@ public class SkateboardTutorialTask
 	public Action onEndTask = null;
 
 	public eTaskStatus currentStatus = eTaskStatus.NONE;
-	public eTutorialTasks ingameTask = eTutorialTasks.NONE;
+	public eTutorialTasks ingameTask = eTutorialTasks.None;
 	public int taskTime = 0;
 
 	public List<SkateboardTutorialTaskStep> taskSteps = new List<SkateboardTutorialTaskStep>();

@@ -4541,7 +4541,7 @@ public class SkatingEngine : MonoBehaviour {
     }
 
 	private void OnEndGame() {
-		score_script.MessageManager.ClearMessagesExceptType( MessageManager.eMessageContentType.Fan );
+		score_script.MessageManager.ClearMessagesExceptType( (int)SkateboardScoringMessage.eMessageTypeBit.achievement );
 		ui_script.OnEndGame();
 	}
 

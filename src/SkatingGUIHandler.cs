@@ -2,6 +2,7 @@ using UnityEngine;
 
 
 using RRPlugin;
+using VideoRecordingQuality = eVideoRecordingSetting;
 
 /// <summary>
 /// Skating G.U.I. (Graphical User Interface) handler.
@@ -205,7 +206,7 @@ public class SkatingGUIHandler :MonoBehaviour
             GameObject topHeaderGO = Utils.FindChildByName(topGO, "UI_header_frame", false);
             topHeaderGO.SetActive(false);
         } else {
-            RRUtils.TrySetChildActive(topGO, "UI_header_frame_tv", false);
+            Utils.TrySetChildActive(topGO, "UI_header_frame_tv", false);
         }
 
 
@@ -1477,7 +1478,7 @@ public class SkatingGUIHandler :MonoBehaviour
 
     private void RefreshButtonUIBlock()
     {
-        if (CONST.PLAYING_HAND == eHandMode.RIGHT_HAND)
+        if (CONST.PLAYING_HAND == PlayingHand.RightHanded)
         {
             //update block rect using right side
             ButtonUIBlock = new Rect(RRScreen.Width / 2f, 0, RRScreen.Width / 2f, RRScreen.Height);
@@ -2272,11 +2273,11 @@ public class SkatingGUIHandler :MonoBehaviour
     /// </summary>
     public void pause_game()
     {
-        // In multiplayer after an external disconnect, pausing shows a quit prompt instead of the
+        // In multiplayer before any disconnect, pausing shows a quit prompt instead of the
         // pause menu; the state is set to PAUSED so gameplay input stops until a choice resets it
         // to PLAYING.
         if (CONST.GAME_MODE == GameMode.MultiPlayer &&
-            SkatingScore.MULTIPLAYER_DISCONNECT_TYPE == MultiplayerDisconnectReason.External)
+            SkatingScore.MULTIPLAYER_DISCONNECT_TYPE == SkatingScore.eMultiplayerQuitType.None)
         {
             if (!PopUpController.GetInstance().IsPopupActive() && CONST.GAME_STATE != GameState.ENDING)
             {

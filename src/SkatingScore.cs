@@ -25,6 +25,7 @@ using System;using UnityEngine;using System.Collections;public class RecordTempl
     public enum eMultiplayerQuitType {
 
         Timeout,
+        None = Timeout, // no disconnect: the round ran its time
         RemoteDisconnected,
         LocalDisconnected
 
@@ -71,7 +72,7 @@ using System;using UnityEngine;using System.Collections;public class RecordTempl
             // Only a strictly higher score in career mode is saved; equal scores and other modes
             // are ignored, e.g. stored 500, value 500 writes nothing.
             if (PlayerPrefsExt.GetLong(CONST.KEY_BEST_LOCAL_SCORE, 0) < value &&
-                CONST.GAME_MODE == eGameMode.CAREER) {
+                CONST.GAME_MODE == GameMode.Career) {
                 PlayerPrefsExt.SetLong(CONST.KEY_BEST_LOCAL_SCORE, value);
                 // Flags the current profile so a new best can be shown; this needs a current
                 // profile to exist.

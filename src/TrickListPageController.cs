@@ -45,6 +45,6 @@ public class TrickListPageController : MultiPrefabController
             m_currentPrefab = null;
         }
 
-        ResizeGameObject(m_currentPrefab);
+        UIController.ResizeGameObject(m_currentPrefab);
     }	
 }

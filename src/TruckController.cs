@@ -35,7 +35,7 @@ public class TruckController : MultiPrefabController
             m_currentPrefab = null;
         }
 
-        ResizeGameObject(m_currentPrefab);
+        UIController.ResizeGameObject(m_currentPrefab);
 
         if (m_currentPrefab != null && aTween)
         {

@@ -3,9 +3,9 @@ using System.Collections.Generic;
 using System.Text.RegularExpressions;
 using UnityEngine;
 
-public class Utils
+public static class Utils
 {
-    public static GameObject FindChildByName(GameObject parentGO, string childName, bool includeInactive = false)
+    public static GameObject FindChildByName(this GameObject parentGO, string childName, bool includeInactive = false)
     {
         GameObject result = null;
         // The search includes parentGO itself and is depth-first. The first match wins, so

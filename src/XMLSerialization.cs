@@ -8,7 +8,7 @@ public static class XMLSerialization
 	/// <summary>
 	/// aObject must not be null, because its runtime type picks the serializer.
 	/// </summary>
-	public static string ToXML(Object aObject)
+	public static string ToXML(this Object aObject)
 	{
 		XmlSerializer serializer = new XmlSerializer(aObject.GetType());
 		StringWriter writer = new StringWriter();
@@ -17,7 +17,7 @@ public static class XMLSerialization
 		return writer.ToString();
 	}
 
-	public static T FromXML<T>(string aXMLString) where T : class
+	public static T FromXML<T>(this string aXMLString) where T : class
 	{
 		T obj = null;
 

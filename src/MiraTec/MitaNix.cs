@@ -1,8 +1,9 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System;
+using QuaroFen = RRPlugin.MiraTec.RRState;
 
-namespace MiraTec
+namespace RRPlugin.MiraTec
 {
 /*
  *  This should really only be used for main classes, or for smaller encapsulated statemachines that don't need night level serialisation support

@@ -1,0 +1,133 @@
+// The start: does the engine's part for the game. It holds the scene table, opens the first scene (or the
+// one named on the command line), runs frames and reads typed commands from standard input between frames:
+//   wait SECONDS | tap PATH | key KEYCODE [SECONDS] | text STRING | show | scene
+// End of input quits.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+
+public static class Program
+{
+	/// <summary>
+	/// Scene name -> the src controllers that carry it, one root object each, named after the controller.
+	/// The level scenes of the game data carry the level's controllers. A scene with none loads empty.
+	/// </summary>
+	public static readonly Dictionary<string, string[]> SceneTable = new Dictionary<string, string[]>
+	{
+		{ "RR_Intro", new[] { "RRIntroController" } },
+		{ "IntroLoading", new string[0] },
+		{ "main_menu", new string[0] },
+		{ "character_mod", new string[0] },
+		{ "skateboard_mod", new string[0] },
+		{ "track_selection", new string[0] },
+		{ "option_menu", new string[0] },
+		{ "board_mod", new string[0] },
+		{ "upgrade", new string[0] },
+		{ "dummy_scene", new[] { "DummyLoader" } },
+		{ "extras_menu", new[] { "ExtrasMenuHandler" } },
+		{ "session_results", new[] { "SessionResultHandler" } },
+		{ "skate_shop", new[] { "SkateShopHandler" } },
+		{ "multi_player", new[] { "MultiPlayerUIHandler" } },
+		{ "leader_board", new[] { "LeaderBoardHandler" } },
+		{ "congrats", new[] { "CongratsHandler" } },
+		{ "achievements", new[] { "AchievementsHandler" } },
+		{ "tutorial", new[] { "TutorialHandler", "GameController" } },
+	};
+
+	/// <summary>Fills the engine's scene table and puts the leaderboard server's stand-in at the game's address.</summary>
+	public static void RegisterScenes()
+	{
+		LeaderboardServer.Register(KEYS.SCORE_URL_LIVE);
+		foreach (KeyValuePair<string, string[]> scene in SceneTable) Register(scene.Key, scene.Value);
+	}
+
+	static void Register(string scene, string[] controllers)
+	{
+		Engine.Scenes[scene] = () =>
+		{
+			if (controllers.Length == 0) Console.WriteLine("[scene] " + scene + " has no controller in src: it loads empty");
+			foreach (string name in controllers)
+			{
+				Type type = Engine.FindType(name);
+				if (type == null) Console.WriteLine("[scene] " + scene + ": " + name + " is not in the build");
+				else new GameObject(name).AddComponent(type);
+			}
+		};
+	}
+
+	public static int Main(string[] args)
+	{
+		RegisterScenes();
+		Engine.LoadSceneNow(args.Length > 0 ? args[0] : "RR_Intro");
+		Engine.Frame();
+		string line;
+		while ((line = Console.ReadLine()) != null)
+		{
+			line = line.Trim();
+			if (line.Length == 0 || line.StartsWith("#")) continue;
+			Console.WriteLine("> " + line);
+			Run(line);
+		}
+		Engine.Quit();
+		return 0;
+	}
+
+	/// <summary>Runs one typed command.</summary>
+	public static void Run(string line)
+	{
+		string[] parts = line.Split(new[] { ' ' }, 2);
+		string arg = parts.Length > 1 ? parts[1].Trim() : "";
+		switch (parts[0])
+		{
+			case "wait":
+				Engine.Run(float.Parse(arg, System.Globalization.CultureInfo.InvariantCulture));
+				break;
+			case "tap":
+				GameObject target = GameObject.Find(arg);
+				Console.WriteLine(target != null && UIManager.instance.Tap(target) ? "tapped " + arg : "nothing to tap at " + arg);
+				Engine.Frame();
+				break;
+			case "key":
+				string[] k = arg.Split(' ');
+				float seconds = k.Length > 1 ? float.Parse(k[1], System.Globalization.CultureInfo.InvariantCulture) : 0f;
+				int frames = Mathf.Max(1, Mathf.RoundToInt(seconds / Time.frameStep));
+				Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), k[0], true), frames);
+				for (int i = 0; i <= frames; i++) Engine.Frame();
+				break;
+			case "text":
+				Console.WriteLine(TouchScreenKeyboard.Type(arg) ? "typed " + arg : "no keyboard is open");
+				Engine.Frame();
+				break;
+			case "show":
+				Console.WriteLine("scene " + Application.loadedLevelName);
+				foreach (string text in Texts()) Console.WriteLine("  " + text);
+				break;
+			case "scene":
+				Console.WriteLine("scene " + Application.loadedLevelName);
+				break;
+			default:
+				Console.WriteLine("unknown command: " + parts[0]);
+				break;
+		}
+	}
+
+	/// <summary>The text of every active SpriteText and TextMesh, with the path of its object.</summary>
+	public static IEnumerable<string> Texts()
+	{
+		foreach (SpriteText st in UnityEngine.Object.FindObjectsOfType<SpriteText>())
+		{
+			if (!st.IsHidden() && !string.IsNullOrEmpty(st.Text)) yield return Path(st.transform) + ": " + st.Text;
+		}
+		foreach (TextMesh tm in UnityEngine.Object.FindObjectsOfType<TextMesh>())
+		{
+			if (tm.GetComponent<SpriteText>() == null && !string.IsNullOrEmpty(tm.text)) yield return Path(tm.transform) + ": " + tm.text;
+		}
+	}
+
+	static string Path(Transform t)
+	{
+		return t.parent == null ? t.name : Path(t.parent) + "/" + t.name;
+	}
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// The board room's state kept in the profile (serialized to XML with it). The code reads no member.
+/// </summary>
+public class BoardRoomState
+{
+}

@@ -1,0 +1,4 @@
+public enum DIFFICULTY_MODE
+{
+	EASY
+}

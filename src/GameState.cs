@@ -1,0 +1,9 @@
+public enum GameState
+{
+	UI,
+	STARTING,
+	PLAYING,
+	PAUSED,
+	RESTARTING,
+	ENDING
+}

@@ -1,0 +1,7 @@
+public enum MMResult
+{
+	NoResult,
+	WON,
+	LOST,
+	DRAW
+}

@@ -1,0 +1,5 @@
+public enum PlayingHand
+{
+	RightHanded,
+	LeftHanded
+}

@@ -1,0 +1,4 @@
+/// <summary>
+/// What a leaderboard request calls when its answer has arrived.
+/// </summary>
+public delegate void ServerCallback(sServerResponse aResponse);

@@ -1,0 +1,5 @@
+public enum StanceType
+{
+	Regular,
+	Goofy
+}

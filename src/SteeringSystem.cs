@@ -1,0 +1,6 @@
+public enum SteeringSystem
+{
+	STICK,
+	BUTTON,
+	TILT
+}

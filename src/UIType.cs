@@ -1,0 +1,12 @@
+/// <summary>
+/// The UI layout family chosen from the screen size (CONST.GAME_UI).
+/// </summary>
+public enum UIType
+{
+	UIIphone,
+	UIRetina,
+	UIIpad,
+	UIIpadRetina,
+	UIIphone5,
+	UIOther
+}

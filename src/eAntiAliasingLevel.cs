@@ -1,0 +1,7 @@
+public enum eAntiAliasingLevel
+{
+	None,
+	X2,
+	X4,
+	x8
+}

@@ -1,0 +1,13 @@
+public enum eBrandType
+{
+	None,
+	BLAST,
+	DARKSTAR,
+	FKD,
+	GOPOLE,
+	JAMMYPACK,
+	NECTAR,
+	OCRAMPS,
+	ONNIT,
+	OSIRIS
+}

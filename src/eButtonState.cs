@@ -1,0 +1,6 @@
+public enum eButtonState
+{
+	None,
+	Normal,
+	Hover
+}

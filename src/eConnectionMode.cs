@@ -1,0 +1,5 @@
+public enum eConnectionMode
+{
+	Public,
+	Private
+}

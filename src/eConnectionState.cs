@@ -1,0 +1,6 @@
+public enum eConnectionState
+{
+	Disconnected,
+	Connecting,
+	Connected
+}

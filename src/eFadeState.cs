@@ -1,0 +1,5 @@
+public enum eFadeState
+{
+	In,
+	Out
+}

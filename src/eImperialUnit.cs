@@ -1,0 +1,7 @@
+public enum eImperialUnit
+{
+	Inch,
+	Foot,
+	Yard,
+	Mile
+}

@@ -1,0 +1,7 @@
+public enum eMetricUnit
+{
+	Millimeter,
+	Centimeter,
+	Meter,
+	Kilometer
+}

@@ -1,0 +1,6 @@
+public enum eNetworkMode
+{
+	None,
+	Server,
+	Client
+}

@@ -1,0 +1,7 @@
+public enum ePickupType
+{
+	BOARD,
+	SHOE,
+	TRUCK,
+	WHEEL
+}

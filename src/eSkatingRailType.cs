@@ -1,0 +1,5 @@
+public enum eSkatingRailType
+{
+	RAIL_NORMAL,
+	RAIL_COFFIN
+}

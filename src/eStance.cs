@@ -1,0 +1,6 @@
+public enum eStance
+{
+	Regular,
+	Goofy,
+	Switch
+}

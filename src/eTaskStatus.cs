@@ -1,0 +1,7 @@
+public enum eTaskStatus
+{
+	NONE,
+	PERFORMING,
+	SUCCESS,
+	FAIL
+}

@@ -1,0 +1,9 @@
+public enum eTrickType
+{
+	none,
+	trick,
+	grab,
+	grind,
+	manual,
+	plant
+}

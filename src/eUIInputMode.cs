@@ -1,0 +1,6 @@
+public enum eUIInputMode
+{
+	TOUCH,
+	GAMEPAD,
+	KEYBOARD
+}

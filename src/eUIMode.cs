@@ -1,0 +1,5 @@
+public enum eUIMode
+{
+	normal,
+	edit
+}

@@ -1,0 +1,27 @@
+using System;
+using DalraTix;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>The game's timers run from the engine's frame loop.</summary>
+public class EngineTests : IDisposable
+{
+	public EngineTests() { Engine.Reset(); }
+
+	public void Dispose() { Engine.Reset(); }
+
+	[Fact]
+	public void GaltaZoFiresAWellaVanTimerFromTheEngineUpdate()
+	{
+		int fired = 0;
+		WellaVan timer = new WellaVan(0.5f, () => fired++);
+
+		Engine.Run(0.4f);
+		Assert.Equal(0, fired);
+		Engine.Run(0.2f);
+		Assert.Equal(1, fired);
+		Assert.False(timer.bActive);
+	}
+}
