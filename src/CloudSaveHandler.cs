@@ -304,7 +304,7 @@ public class CloudSaveHandler : UIController
 		PlaySoundById(UISound.CLICK_SOUND);
 		
 		currentProfile.UploadSaveToCloud();
-		currentProfile.Save();
+		currentProfile.Save(Guid.NewGuid());
 		
 		RRPlugins.GetInstance().Cloud.Mode = RRCloud.eRRCloudMode.SYNCED;
 		
@@ -340,7 +340,7 @@ public class CloudSaveHandler : UIController
 			// Without cloud data the local save is left untouched, yet the flow still finishes as
 			// synced.
 			currentProfile.OverrideSaveData(m_conflictData.GameDataXML);
-			currentProfile.Save();
+			currentProfile.Save(Guid.NewGuid());
 		}
 		else 
 		{

@@ -1,6 +1,6 @@
 using UnityEngine;
 using System;
-using PrireNex;
+using PrireNex = RRPlugin;
 
 /// <summary>
 /// Per-session controller: builds the local skater, opponent model, pickups, objectives and
@@ -358,7 +358,7 @@ public class GameController : MonoBehaviour {
 
         if (CONST.GAME_MODE != GameMode.Tutorial &&
             AreAdsAvailable()) {
-            DorbeBex.DorbeBexs.GetInstance().MediationController.CloseBannerAd();
+            RRPlugin.RRPlugins.GetInstance().MediationController.CloseBannerAd();
         }
 
         CONST.GAME_STATE = GameState.STARTING;
@@ -371,9 +371,9 @@ public class GameController : MonoBehaviour {
     /// </summary>
     bool AreAdsAvailable() {
         return (CONST.APP_VERSION_TYPE == AppType.lite &&
-                DorbeBex.DorbeBexs.GetInstance() != null &&
-                DorbeBex.DorbeBexs.GetInstance().MediationController != null &&
-                DorbeBex.DorbeBexs.GetInstance().MediationController.IsImplemented() &&
+                RRPlugin.RRPlugins.GetInstance() != null &&
+                RRPlugin.RRPlugins.GetInstance().MediationController != null &&
+                RRPlugin.RRPlugins.GetInstance().MediationController.IsImplemented() &&
                 false == (PrireNex.RREtcetera.IsAmazonTV() || PrireNex.RREtcetera.IsGoogleTV()) );
     }
     

@@ -509,7 +509,7 @@ public class PopUpController : UIController
 	}
 	
 	//This shows a popup with an X so you can close it instead of a visible button
-	public void ShowSmallInfoPopup(string txtMsg, string title, MonoBehaviour callBackMono, string onDone, bool onlyClose = false)
+	public void ShowSmallInfoPopup(string txtMsg, string title, MonoBehaviour callBackMono = null, string onDone = null, bool onlyClose = false)
 	{//small popup
 		m_hideClose = false;
 		isActive = true;
@@ -549,7 +549,7 @@ public class PopUpController : UIController
 			onPopupOpen();
 	}
 	
-	public void ShowSmallConfirmPopup(string txtMsg, string title, MonoBehaviour callBackMono, string onConfirm, string onCancel)
+	public void ShowSmallConfirmPopup(string txtMsg, string title, MonoBehaviour callBackMono, string onConfirm, string onCancel = null)
 	{//Yes No
 		m_hideClose = false;
 		isActive = true;
@@ -843,7 +843,7 @@ public class PopUpController : UIController
 	/// PTS of -1 hides the points line. Any other value is shown with digit grouping for the
 	/// current language, so 12345 shows as "12,345" followed by the localized pts label.
 	/// </summary>
-	public void ShowLargeInfoPopup(string txtMsg, string title, MonoBehaviour callBackMono, string onDone, long PTS = -1)
+	public void ShowLargeInfoPopup(string txtMsg, string title, MonoBehaviour callBackMono = null, string onDone = null, long PTS = -1)
 	{
 		m_hideClose = false;
 		isActive = true;
@@ -932,7 +932,7 @@ public class PopUpController : UIController
 			onPopupOpen();
 	}	
 
-	public void ShowLargeYesNoPopup(string txtMsg, string title, MonoBehaviour callBackMono, string onYes, string onNo, bool showPrice = false, int price = 0)
+	public void ShowLargeYesNoPopup(string txtMsg, string title, MonoBehaviour callBackMono, string onYes, string onNo = null, bool showPrice = false, int price = 0)
 	{//yes
 		m_hideClose = false;
 		isActive = true;
@@ -1157,7 +1157,7 @@ public class PopUpController : UIController
 	/// is forced on, so back buttons cannot dismiss it. Email input allows 100 characters and
 	/// everything else allows 12.
 	/// </summary>
-	public void TakeUserName(string txtMsg, MonoBehaviour callBackMono, string yesCallBack, string cancelCallBack, bool hideCancel, bool isEmail = false, bool isFriend = false, bool aOpenKeyboard = true)
+	public void TakeUserName(string txtMsg, MonoBehaviour callBackMono, string yesCallBack, string cancelCallBack, bool hideCancel = false, bool isEmail = false, bool isFriend = false, bool aOpenKeyboard = true)
 	{
 		Debug.Log("TakeUserName --->>>>>");
 		isActive = true;

@@ -7,7 +7,7 @@ using GameAnalyticsSDK;
 
 using RRPlugin;
 using RRMediation;
-using RRCore;
+using static RRCore;
 using RRMessaging;
 
 public class SkateShopHandler : UIController

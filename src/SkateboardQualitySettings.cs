@@ -1,6 +1,7 @@
 using System;
 using UnityEngine;
 using System.Xml.Serialization;
+using System.Collections.Generic;
 
 /// <summary>
 /// Anti-aliasing chosen separately for single and multiplayer.
@@ -212,5 +213,60 @@ public class SkateboardIntQualityDefinition
 		{	
 			return Singleplayer;
 		}
+	}
+}
+
+/// <summary>
+/// The quality levels of the game and the one in use.
+/// </summary>
+[Serializable]
+public class SkateboardQualitySettings : ScriptableObject
+{
+	public const string	SAVE_FILENAME	= "SkateboardQualitySettings";
+
+	private static SkateboardQualitySettings instance = null;
+	public static SkateboardQualitySettings Instance
+	{
+		get
+		{
+			// Loaded lazily from Resources; a missing asset leaves this null and is retried.
+			if (instance == null)
+			{
+				instance = (SkateboardQualitySettings)Resources.Load(SAVE_FILENAME, typeof(SkateboardQualitySettings));
+			}
+
+			return instance;
+		}
+	}
+
+	[SerializeField]
+	private List<SkateboardQualityLevelDefinition> m_qualityLevels = new List<SkateboardQualityLevelDefinition>();
+
+	/// <summary>
+	/// The level this device uses.
+	/// </summary>
+	[SerializeField]
+	private int m_defaultQualityIndex = 0;
+
+	private SkateboardQualityLevelDefinition m_currentQuality = null;
+
+	/// <summary>
+	/// Picks the level for the device; the plugins call this once at start.
+	/// </summary>
+	public void LoadQualitySettings()
+	{
+		m_currentQuality = m_qualityLevels[Mathf.Clamp(m_defaultQualityIndex, 0, m_qualityLevels.Count - 1)];
+	}
+
+	/// <summary>
+	/// The level in use, picked on first use when LoadQualitySettings has not run yet.
+	/// </summary>
+	public SkateboardQualityLevelDefinition GetCurrentQuality()
+	{
+		if (m_currentQuality == null)
+		{
+			LoadQualitySettings();
+		}
+		return m_currentQuality;
 	}
 }

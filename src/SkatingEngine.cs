@@ -749,7 +749,7 @@ public class SkatingEngine : MonoBehaviour {
 	public void mm_end_game( long score, int landedTricks ) {
         Debug.Log( "Oponent Score Received:" + score + " My Score: " + SkatingScore.TOTAL_SCORE.Data );
         // Keeps the highest score received, so a late or repeated message cannot lower it.
-        MultiplayerController.opponentScore = Mathf.Max( (int)score, MultiplayerController.opponentScore );
+        MultiplayerController.opponentScore = (long)Mathf.Max( (int)score, MultiplayerController.opponentScore );
         MultiplayerController.opponentLandedTricks = landedTricks;
     }
     

@@ -866,7 +866,7 @@ public abstract class UIController : MonoBehaviour
     {
         // ValidateAchievements may fire OnAchievementCollected, which fills
         // m_collectedAchievements. So it must run before the queue count is read.
-        currentProfile.ValidateAchievements();
+        currentProfile.ValidateAchievements(false);
 
         if (m_collectedAchievements.Count > 0)
         {
@@ -938,7 +938,7 @@ public abstract class UIController : MonoBehaviour
     /// </summary>
     protected void CheckObjectives()
     {
-        currentProfile.ValidateObjectives();
+        currentProfile.ValidateObjectives(false);
         int objCount = 0;
 
         Debug.Log(m_collectedObjectives.Count);
