@@ -1,9 +1,11 @@
 using UnityEngine;
 using RRPlugin;
+using RRPlugin.MiraTec;
 
 /// <summary>
 /// Keeps the current player profile. On first use it reads the profile saved under the key and the
-/// device id that SkateboardPlayerProfile.Save writes with, or makes a new one when none is saved.
+/// device id that SkateboardPlayerProfile.Save writes with, or makes a new one when none is saved,
+/// and binds the achievements to it, as the profile does when its data is replaced.
 /// It lives on an object kept across scenes, so it ends only with the app; saving stays with the
 /// screens, through SkateboardPlayerProfile.Save.
 /// </summary>
@@ -33,6 +35,7 @@ public class SkateboardPlayerProfileManager : MonoBehaviour
 				{
 					s_instance.m_currentProfile = SkateboardPlayerProfile.Create();
 				}
+				RRSingleton<SkateboardAchievementManager>.Instance.Initialize(s_instance.m_currentProfile);
 			}
 			return s_instance;
 		}

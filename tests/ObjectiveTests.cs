@@ -82,7 +82,6 @@ public class ObjectiveTests : IDisposable
 		SkateboardAchievementManager manager = RRSingleton<SkateboardAchievementManager>.Instance;
 		Assert.Same(manager, SkateboardAchievementManager.Instance);
 
-		manager.Initialize(profile);
 		Assert.Equal(SkateboardGameDatabase.Instance.Achievements.Count, manager.Achievements.Count);
 		SkateboardAchievement achievement = manager.Achievements.First(a => !profile.IsAchievementUnlocked(a));
 		Assert.Same(achievement, manager.GetAchievement(achievement.name));
