@@ -1,6 +1,7 @@
-// The start: does the engine's part for the game. It holds the scene table, opens the first scene (or the
-// one named on the command line), runs frames and reads typed commands from standard input between frames:
-//   wait SECONDS | tap PATH | key KEYCODE [SECONDS] | text STRING | show | scene
+// The start: does the engine's part for the game. It holds the scene table, boots from the first scene,
+// opens the scene named on the command line once IntroLoading is reached, runs frames and reads typed
+// commands from standard input between frames:
+//   wait SECONDS | tap PATH | key KEYCODE [SECONDS] | text STRING | load SCENE | show | scene
 // End of input quits.
 using System;
 using System.Collections.Generic;
@@ -60,8 +61,8 @@ public static class Program
 	public static int Main(string[] args)
 	{
 		RegisterScenes();
-		Engine.LoadSceneNow(args.Length > 0 ? args[0] : "RR_Intro");
-		Engine.Frame();
+		Boot();
+		if (args.Length > 0) Load(args[0]);
 		string line;
 		while ((line = Console.ReadLine()) != null)
 		{
@@ -72,6 +73,27 @@ public static class Program
 		}
 		Engine.Quit();
 		return 0;
+	}
+
+	/// <summary>Opens the first scene and runs frames until the intro hands over to IntroLoading.</summary>
+	public static void Boot()
+	{
+		Engine.LoadSceneNow(CONST.INTRO_SCENE);
+		for (int i = 0; i < 300 && Application.loadedLevelName != CONST.INTRO_LOADING; i++) Engine.Frame();
+	}
+
+	/// <summary>
+	/// Opens a scene as the game's menus do: the scene to open is written to KEY_CURRENT_SCENE and
+	/// dummy_scene is loaded, whose DummyLoader loads it. It stands in for the menus of the scenes
+	/// that are not in src.
+	/// </summary>
+	public static void Load(string scene)
+	{
+		PlayerPrefs.SetString(CONST.KEY_PREV_SCENE, Application.loadedLevelName);
+		PlayerPrefs.SetString(CONST.KEY_CURRENT_SCENE, scene);
+		Engine.LoadScene(CONST.DUMMY_SCENE);
+		for (int i = 0; i < 30 && Application.loadedLevelName != scene; i++) Engine.Frame();
+		Engine.Frame();
 	}
 
 	/// <summary>Runs one typed command.</summary>
@@ -99,6 +121,10 @@ public static class Program
 			case "text":
 				Console.WriteLine(TouchScreenKeyboard.Type(arg) ? "typed " + arg : "no keyboard is open");
 				Engine.Frame();
+				break;
+			case "load":
+				Load(arg);
+				Console.WriteLine("scene " + Application.loadedLevelName);
 				break;
 			case "show":
 				Console.WriteLine("scene " + Application.loadedLevelName);

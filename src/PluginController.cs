@@ -35,6 +35,7 @@ public class PluginController : MonoBehaviour
         RRPlugin.RRVersionCheck.ShowPopup += OnShowVersionCheckPopup;
         TryInitFocusChange();
         RRAdNetworkMediationManager.houseAdIAPSuccess += HandleHouseAdIAPSuccess;
+        Initialize();
     }
 
     /// <summary>

@@ -84,6 +84,7 @@ public class RRCore  {
 			coreHolder = new GameObject(RR_CORE_NAME);
 			this.m_rrCore = coreHolder.AddComponent<RRCoreMono>();
 			this.m_rrInput = coreHolder.AddComponent<RRInput>();
+			coreHolder.AddComponent<PluginController>();
 			// Kept across scene loads so the input singleton and resize watcher live for the whole
 			// session.
 			Object.DontDestroyOnLoad(coreHolder);
