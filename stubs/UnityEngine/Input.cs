@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine: Input and the on-screen keyboard, fed by the host (keys held for a time,
-// text typed into the open keyboard). There are no touches or joysticks here.
+// text typed into the open keyboard, touches put on the screen for a frame, a game pad plugged in by name).
 using System.Collections.Generic;
 using System.Linq;
 
@@ -33,8 +33,12 @@ namespace UnityEngine
 
 		public static Vector3 acceleration { get { return Vector3.zero; } }
 		public static Vector3 mousePosition { get { return Vector3.zero; } }
-		public static int touchCount { get { return 0; } }
-		public static Touch[] touches { get { return new Touch[0]; } }
+		static Touch[] s_touches = new Touch[0];
+		static Touch[] s_nextTouches;
+		static string[] s_joystickNames = new string[0];
+
+		public static int touchCount { get { return s_touches.Length; } }
+		public static Touch[] touches { get { return (Touch[])s_touches.Clone(); } }
 		public static string inputString { get; private set; } = "";
 		public static bool anyKey { get { return s_held.Count > 0; } }
 
@@ -44,8 +48,22 @@ namespace UnityEngine
 			s_heldUntil[key] = Time.frameCount + Mathf.Max(1, frames);
 		}
 
+		/// <summary>The host puts these touches on the screen for the next frame.</summary>
+		public static void SetTouches(params Touch[] touches)
+		{
+			s_nextTouches = touches;
+		}
+
+		/// <summary>The host plugs in game pads of these names; none unplugs them.</summary>
+		public static void ConnectJoysticks(params string[] names)
+		{
+			s_joystickNames = names;
+		}
+
 		internal static void BeginFrame()
 		{
+			s_touches = s_nextTouches ?? new Touch[0];
+			s_nextTouches = null;
 			s_down.Clear();
 			s_up.Clear();
 			foreach (KeyCode k in s_heldUntil.Keys.ToList())
@@ -76,7 +94,7 @@ namespace UnityEngine
 		public static bool GetKeyDown(string name) { return GetKeyDown(Named(name)); }
 		public static bool GetKeyUp(string name) { return GetKeyUp(Named(name)); }
 		public static float GetAxis(string axisName) { return 0f; }
-		public static string[] GetJoystickNames() { return new string[0]; }
+		public static string[] GetJoystickNames() { return (string[])s_joystickNames.Clone(); }
 		public static bool GetMouseButton(int button) { return false; }
 		public static bool GetMouseButtonDown(int button) { return false; }
 		public static bool GetMouseButtonUp(int button) { return false; }
