@@ -1091,7 +1091,7 @@ public class SkatingGUIHandler :MonoBehaviour
         if (!evt.isDirty && CONST.GAME_STATE == GameState.PAUSED &&
             PopUpController.GetInstance() != null && !PopUpController.GetInstance().IsPopupActive())
         {
-            if (ingameOption.CanControllerResume())
+            if (ingameOption != null && ingameOption.CanControllerResume())
             {
                 resume_game();
             }
@@ -1106,7 +1106,7 @@ public class SkatingGUIHandler :MonoBehaviour
             {
                 if (PopUpController.GetInstance() != null && !PopUpController.GetInstance().IsPopupActive())
                 {
-                    if (ingameOption.CanControllerResume())
+                    if (ingameOption != null && ingameOption.CanControllerResume())
                     {
                         // Marking the event dirty stops other listeners from acting on the same
                         // press.
@@ -1131,7 +1131,7 @@ public class SkatingGUIHandler :MonoBehaviour
             {
                 if (PopUpController.GetInstance() != null && !PopUpController.GetInstance().IsPopupActive())
                 {
-                    if (ingameOption.CanControllerResume())
+                    if (ingameOption != null && ingameOption.CanControllerResume())
                     {
                         evt.isDirty = true;
                         resume_game();
