@@ -73,11 +73,36 @@ namespace UnityEngine
 				if (!req.m_Type0.IsAbstract && go.GetComponent(req.m_Type0) == null) AddComponent(go, req.m_Type0);
 			}
 			Component c = (Component)Activator.CreateInstance(type, true);
+			if (c is MonoBehaviour) FillSerialized(c);
 			c.m_gameObject = go;
 			go.m_components.Add(c);
 			MonoBehaviour mb = c as MonoBehaviour;
 			if (mb != null && go.activeInHierarchy) Awaken(mb);
 			return c;
+		}
+
+		/// <summary>
+		/// As the engine's serializer does, a script's serialized array, list or [Serializable] object
+		/// that its constructor leaves null is made empty (nested ones too, to the engine's depth limit).
+		/// </summary>
+		static void FillSerialized(object o, int depth = 0)
+		{
+			for (Type t = o.GetType(); t != null && t != typeof(MonoBehaviour) && t != typeof(object); t = t.BaseType)
+			{
+				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				{
+					Type ft = f.FieldType;
+					if (f.GetValue(o) != null || f.IsInitOnly || f.IsDefined(typeof(NonSerializedAttribute)) || (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null)) continue;
+					if (ft.IsArray && Serializable(ft)) f.SetValue(o, Array.CreateInstance(ft.GetElementType(), 0));
+					else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>) && Serializable(ft)) f.SetValue(o, Activator.CreateInstance(ft));
+					else if (ft.IsClass && !ft.IsAbstract && !ft.IsGenericType && ft != typeof(string) && ft.Assembly != typeof(object).Assembly && !typeof(Object).IsAssignableFrom(ft) && Serializable(ft) && ft.GetConstructor(Type.EmptyTypes) != null)
+					{
+						object v = Activator.CreateInstance(ft);
+						f.SetValue(o, v);
+						if (depth < 7) FillSerialized(v, depth + 1);
+					}
+				}
+			}
 		}
 
 		static void Awaken(MonoBehaviour mb)

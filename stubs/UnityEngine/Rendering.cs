@@ -146,6 +146,8 @@ namespace UnityEngine
 		public Action textureRebuildCallback;
 	}
 
+	/// <summary>As in the engine, a text mesh comes with the MeshRenderer that draws it.</summary>
+	[RequireComponent(typeof(MeshRenderer))]
 	public class TextMesh : Component
 	{
 		public string text = "";
