@@ -553,12 +553,12 @@ public class LeaderBoardHandler : UIController
             lbEntry.SetActive(true);
 
             // Career rows show only the score column. All other pages use the shifted score column
-            // and add the rider name.
-            Utils.TrySetChildActive(lbEntry, "PTS_TEXT", currentIndex == this.CareerIndex);
-            Utils.TrySetChildActive(lbEntry, "3_HIGH_SCORE", currentIndex == this.CareerIndex);
-            Utils.TrySetChildActive(lbEntry, "PTS_TEXT_SHIFT", currentIndex != this.CareerIndex);
-            Utils.TrySetChildActive(lbEntry, "5_CHAR_NAME", currentIndex != this.CareerIndex);
-            Utils.TrySetChildActive(lbEntry, "3_HIGH_SCORE_SHIFT", currentIndex != this.CareerIndex);
+            // and add the rider name. The columns hidden on the last page are found though inactive.
+            Utils.TrySetChildActive(lbEntry, "PTS_TEXT", currentIndex == this.CareerIndex, true);
+            Utils.TrySetChildActive(lbEntry, "3_HIGH_SCORE", currentIndex == this.CareerIndex, true);
+            Utils.TrySetChildActive(lbEntry, "PTS_TEXT_SHIFT", currentIndex != this.CareerIndex, true);
+            Utils.TrySetChildActive(lbEntry, "5_CHAR_NAME", currentIndex != this.CareerIndex, true);
+            Utils.TrySetChildActive(lbEntry, "3_HIGH_SCORE_SHIFT", currentIndex != this.CareerIndex, true);
 
             Utils.TrySetChildText(lbEntry.transform, "1_PLACE", (i + 1).ToString());
             Utils.TrySetChildText(lbEntry.transform, "2_NAME", record.name);
