@@ -48,6 +48,7 @@ public class BoardsTests : IDisposable
 		SkateboardLocalLeaderboard.SaveLocalCareerScore("ANNA", 57000);
 		SkateboardLocalLeaderboard.SaveLocalCombo("ANNA", 800, "RIDER A");
 		SkateboardLocalLeaderboard.SaveLocalCombo("BEN", 3000, "RIDER B");
+		CONST.APP_TYPE = AppType.lite;
 
 		Program.Load("leader_board");
 		Program.Run("tap BUTTONS/TOGGLE_LOCAL");
@@ -56,12 +57,13 @@ public class BoardsTests : IDisposable
 		Assert.Equal(new[] { "ANNA", "12,000" }, new[] { Text("TOP_LIST/2/2_NAME"), Text("TOP_LIST/2/3_HIGH_SCORE_SHIFT") });
 		Assert.Null(Text("TOP_LIST/3/2_NAME"));
 
-		// Career shows the plain score column and no rider; paging back to a track shows the shifted one again.
-		Program.Run("tap BUTTONS/BTN_LEFT_ARROW");
-		Assert.Equal(new[] { "ANNA", "57,000", null, null }, new[] { Text("TOP_LIST/1/2_NAME"), Text("TOP_LIST/1/3_HIGH_SCORE"), Text("TOP_LIST/1/3_HIGH_SCORE_SHIFT"), Text("TOP_LIST/1/5_CHAR_NAME") });
-		Program.Run("tap BUTTONS/BTN_LEFT_ARROW");
+		// Lite pages from the lite track straight to best combo, then wraps to career, which shows the
+		// plain score column and no rider.
+		Program.Run("tap BUTTONS/BTN_RIGHT_ARROW");
 		Assert.Equal(Language.Get(EN_LANG.BEST_COMBO_TEXT), Text("LB_INFO/TEXT_LEVEL_TITLE"));
 		Assert.Equal(new[] { "BEN", "3,000", "ANNA", "800" }, new[] { Text("TOP_LIST/1/2_NAME"), Text("TOP_LIST/1/3_HIGH_SCORE_SHIFT"), Text("TOP_LIST/2/2_NAME"), Text("TOP_LIST/2/3_HIGH_SCORE_SHIFT") });
+		Program.Run("tap BUTTONS/BTN_RIGHT_ARROW");
+		Assert.Equal(new[] { "ANNA", "57,000", null, null }, new[] { Text("TOP_LIST/1/2_NAME"), Text("TOP_LIST/1/3_HIGH_SCORE"), Text("TOP_LIST/1/3_HIGH_SCORE_SHIFT"), Text("TOP_LIST/1/5_CHAR_NAME") });
 	}
 
 	[Fact]
