@@ -75,9 +75,19 @@ public static class Program
 		return 0;
 	}
 
-	/// <summary>Opens the first scene and runs frames until the intro hands over to IntroLoading.</summary>
+	/// <summary>
+	/// Opens the first scene and runs frames until the intro hands over to IntroLoading. Each boot is
+	/// a new start of the app: where this process has booted before (a test boots more than once),
+	/// CONST's once-a-process set-up flag is cleared and the UI path that it extends is put back.
+	/// </summary>
 	public static void Boot()
 	{
+		FieldInfo globalInit = typeof(CONST).GetField("isGlobalInit", BindingFlags.NonPublic | BindingFlags.Static);
+		if ((bool)globalInit.GetValue(null))
+		{
+			globalInit.SetValue(null, false);
+			CONST.UI_PREFAB_BASE_PATH = "Prefabs/UI/";
+		}
 		Engine.LoadSceneNow(CONST.INTRO_SCENE);
 		for (int i = 0; i < 300 && Application.loadedLevelName != CONST.INTRO_LOADING; i++) Engine.Frame();
 	}
@@ -108,7 +118,7 @@ public static class Program
 				break;
 			case "tap":
 				GameObject target = GameObject.Find(arg);
-				Console.WriteLine(target != null && UIManager.instance.Tap(target) ? "tapped " + arg : "nothing to tap at " + arg);
+				Console.WriteLine(target != null && (UIManager.instance.Tap(target) || Click(target)) ? "tapped " + arg : "nothing to tap at " + arg);
 				Engine.Frame();
 				break;
 			case "key":
@@ -137,6 +147,14 @@ public static class Program
 				Console.WriteLine("unknown command: " + parts[0]);
 				break;
 		}
+	}
+
+	/// <summary>A touch on an object that is not a UI control but has a collider, as the engine sends it.</summary>
+	static bool Click(GameObject target)
+	{
+		if (!target.activeInHierarchy || target.GetComponent<Collider>() == null) return false;
+		target.SendMessage("OnMouseUpAsButton", SendMessageOptions.DontRequireReceiver);
+		return true;
 	}
 
 	/// <summary>The text of every active SpriteText and TextMesh, with the path of its object.</summary>
