@@ -67,7 +67,7 @@ public class BoardsTests : IDisposable
 	}
 
 	[Fact]
-	public void OnlineTabFillsFromTheServerAnswerAndTakesItsErrorPathOnAFailedRequest()
+	public void OnlineTabFillsFromTheServerAnswerAndTakesItsErrorPathsOnAFailedRequestAndOffline()
 	{
 		string track = SkateboardGameDatabase.Instance.LevelDefinitions[Profile.CurrentLevelIndex].LeaderboardUploadID;
 		ServerManager.INSTANCE.UpdateLeaderBoard(SCORE.FormattedPostDataForTrack(Profile.ProfileName, track, 33000, 2500, 33000, "RIDER C"), r => { }, KEYS.SCORE_URL_LIVE, "YOUR_API_KEY", "YOUR_HMAC_KEY");
@@ -96,6 +96,11 @@ public class BoardsTests : IDisposable
 		Assert.Contains("ERROR:\n------------------\nCannot resolve destination host", log.ToString());
 		Assert.False(GameObject.Find("SCORES").transform.Find("TOP_LIST").gameObject.activeSelf);
 		Assert.Equal("0", Text("LB_INFO/TEXT_RANK"));
+
+		// Offline, no request is sent: a popup says so.
+		Application.internetReachability = NetworkReachability.NotReachable;
+		Program.Run("tap BUTTONS/BTN_RIGHT_ARROW");
+		Assert.Contains(Program.Texts(), t => t.EndsWith(Language.Get("popup_offline_error_text")));
 	}
 
 	[Fact]
