@@ -1,7 +1,7 @@
 // The start: does the engine's part for the game. It holds the scene table, boots from the first scene,
 // opens the scene named on the command line once IntroLoading is reached, runs frames and reads typed
 // commands from standard input between frames:
-//   wait SECONDS | tap PATH | key KEYCODE [SECONDS] | text STRING | load SCENE | show | scene
+//   wait SECONDS | tap PATH | key KEYCODE [SECONDS] | text STRING | load SCENE | level MODE [INDEX] | show | scene
 // End of input quits.
 using System;
 using System.Collections.Generic;
@@ -34,7 +34,7 @@ public static class Program
 		{ "leader_board", new[] { "LeaderBoardHandler" } },
 		{ "congrats", new[] { "CongratsHandler" } },
 		{ "achievements", new[] { "AchievementsHandler" } },
-		{ "tutorial", new[] { "TutorialHandler", "GameController" } },
+		{ "tutorial", new[] { "TutorialHandler" } },
 	};
 
 	/// <summary>Fills the engine's scene table and puts the leaderboard server's stand-in at the game's address.</summary>
@@ -42,6 +42,7 @@ public static class Program
 	{
 		LeaderboardServer.Register(KEYS.SCORE_URL_LIVE);
 		foreach (KeyValuePair<string, string[]> scene in SceneTable) Register(scene.Key, scene.Value);
+		LevelScenes.Register();
 	}
 
 	static void Register(string scene, string[] controllers)
@@ -124,6 +125,10 @@ public static class Program
 				break;
 			case "load":
 				Load(arg);
+				Console.WriteLine("scene " + Application.loadedLevelName);
+				break;
+			case "level":
+				LevelScenes.Play(arg);
 				Console.WriteLine("scene " + Application.loadedLevelName);
 				break;
 			case "show":
