@@ -59,8 +59,14 @@ public static class LevelScenes
 		// A skater spawns 5 below its start marker.
 		foreach (string name in new[] { "startPosition01", "startPosition02", "taskPosition01", "proxy_start_node" }) Obj(name, null, 0f, 5f, 0f);
 		foreach (string name in new[] { "proxy_surface_rot", "proxy_surface_rotation", "proxy_switch_pointer", "proxy_balance", "proxy_r360", "proxy_node_follow" }) Obj(name, null);
+		// The skater's body: the terrain mapper looks down from above it, the side boxes look left and right.
 		Transform main = Obj("proxy_main", null).transform;
-		foreach (string name in new[] { "proxy_terrainmapper", "proxy_colbox_f", "proxy_colbox_b", "proxy_colbox_l", "proxy_colbox_r", "proxy_campos_end" }) Obj(name, main);
+		Obj("proxy_terrainmapper", main, 0f, 5f, 0f).transform.localEulerAngles = new Vector3(90f, 0f, 0f);
+		Obj("proxy_colbox_f", main, 0f, 0f, 0.8f);
+		Obj("proxy_colbox_b", main, 0f, 0f, -0.4f).transform.localEulerAngles = new Vector3(0f, 180f, 0f);
+		Obj("proxy_colbox_l", main).transform.localEulerAngles = new Vector3(0f, -90f, 0f);
+		Obj("proxy_colbox_r", main).transform.localEulerAngles = new Vector3(0f, 90f, 0f);
+		Obj("proxy_campos_end", main, 0f, 3f, -8f);
 		Transform cambox = Obj("proxy_cambox_root", null).transform;
 		foreach (string name in new[] { "proxy_cambox_tail", "proxy_campos_1", "proxy_campos_2", "proxy_campos_3" }) Obj(name, cambox);
 
@@ -75,7 +81,9 @@ public static class LevelScenes
 			for (int i = 0; name == "SkatePartyLetterManager" && i < SkatePartyLetterManager.TOTAL_PARTY_LETTERS; i++)
 			{
 				GameObject spot = Obj("partyletter0" + (i + 1), go.transform, 0f, 1f, 20f + 150f * i);
-				spot.AddComponent<BoxCollider>().isTrigger = true;
+				BoxCollider trigger = spot.AddComponent<BoxCollider>();
+				trigger.isTrigger = true;
+				trigger.size = new Vector3(4f, 4f, 4f);
 				spot.AddComponent<SkatePartyLetter>();
 			}
 			// The scene's serialised data: the level info's lighting block is never null in a scene.

@@ -182,6 +182,7 @@ namespace UnityEngine
 			{
 				s_fixedTime += Time.fixedDeltaTime;
 				foreach (MonoBehaviour mb in Behaviours()) if (mb.enabled && mb.m_started) Call(mb, "FixedUpdate");
+				Physics.Step();
 			}
 
 			foreach (MonoBehaviour mb in Behaviours())
@@ -517,6 +518,7 @@ namespace UnityEngine
 			s_pendingScene = null;
 			s_fixedTime = 0f;
 			Time.Restart();
+			Input.Reset();
 			Application.loadedLevelName = "";
 		}
 	}

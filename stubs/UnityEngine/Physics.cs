@@ -1,5 +1,7 @@
 // Stand-in for the Unity engine: colliders, rigidbodies and ray casts. Ray casts hit only the box colliders
-// that exist in the scene; nothing moves by itself.
+// that exist in the scene; nothing moves by itself. On each fixed step, a trigger box that overlaps another box
+// (one of the two with a rigidbody on it or above it) sends OnTriggerEnter, OnTriggerStay and OnTriggerExit
+// to both objects, as the engine does.
 using System.Collections.Generic;
 using System.Linq;
 
@@ -31,6 +33,11 @@ namespace UnityEngine
 			hit = new RaycastHit();
 			return false;
 		}
+
+		/// <summary>The world box around the collider, or null for a shape with no volume here.</summary>
+		internal virtual Bounds? WorldBounds() { return null; }
+
+		public Rigidbody attachedRigidbody { get { return gameObject.GetComponentInParent<Rigidbody>(); } }
 	}
 
 	/// <summary>A box in the local space of its transform.</summary>
@@ -73,6 +80,18 @@ namespace UnityEngine
 			hit.collider = this;
 			return true;
 		}
+
+		internal override Bounds? WorldBounds()
+		{
+			Matrix4x4 toWorld = transform.localToWorldMatrix;
+			Bounds b = new Bounds(toWorld.MultiplyPoint3x4(center), Vector3.zero);
+			for (int i = 0; i < 8; i++)
+			{
+				Vector3 corner = new Vector3((i & 1) == 0 ? -0.5f : 0.5f, (i & 2) == 0 ? -0.5f : 0.5f, (i & 4) == 0 ? -0.5f : 0.5f);
+				b.Encapsulate(toWorld.MultiplyPoint3x4(center + Vector3.Scale(corner, size)));
+			}
+			return b;
+		}
 	}
 
 	public class Rigidbody : Component
@@ -87,6 +106,52 @@ namespace UnityEngine
 
 	public static class Physics
 	{
+		static List<KeyValuePair<Collider, Collider>> s_contacts = new List<KeyValuePair<Collider, Collider>>();
+
+		/// <summary>The trigger contacts of one fixed step: enters and stays of the overlapping pairs, exits of the pairs that parted.</summary>
+		internal static void Step()
+		{
+			List<Collider> all = Engine.FindObjects(typeof(Collider)).Cast<Collider>().Where(c => c.enabled && c.WorldBounds() != null).ToList();
+			List<KeyValuePair<Collider, Collider>> now = new List<KeyValuePair<Collider, Collider>>();
+			for (int i = 0; i < all.Count; i++)
+			{
+				for (int j = i + 1; j < all.Count; j++)
+				{
+					Collider a = all[i], b = all[j];
+					Rigidbody ra = a.attachedRigidbody, rb = b.attachedRigidbody;
+					if ((a.isTrigger || b.isTrigger) && (ra != null || rb != null) && ra != rb && Overlap(a.WorldBounds().Value, b.WorldBounds().Value))
+					{
+						now.Add(new KeyValuePair<Collider, Collider>(a, b));
+					}
+				}
+			}
+			foreach (KeyValuePair<Collider, Collider> pair in now) Touch(pair, s_contacts.Contains(pair) ? "OnTriggerStay" : "OnTriggerEnter");
+			foreach (KeyValuePair<Collider, Collider> pair in s_contacts.Except(now).ToList())
+			{
+				if (pair.Key != null && pair.Value != null) Touch(pair, "OnTriggerExit");
+			}
+			s_contacts = now;
+		}
+
+		static bool Overlap(Bounds a, Bounds b)
+		{
+			return a.min.x <= b.max.x && b.min.x <= a.max.x && a.min.y <= b.max.y && b.min.y <= a.max.y && a.min.z <= b.max.z && b.min.z <= a.max.z;
+		}
+
+		static void Touch(KeyValuePair<Collider, Collider> pair, string message)
+		{
+			Tell(pair.Key, pair.Value, message);
+			if (pair.Key != null && pair.Value != null) Tell(pair.Value, pair.Key, message);
+		}
+
+		/// <summary>The collider's object hears of the other collider, and so does its rigidbody's object when that is another.</summary>
+		static void Tell(Collider self, Collider other, string message)
+		{
+			self.gameObject.SendMessage(message, other, SendMessageOptions.DontRequireReceiver);
+			Rigidbody body = self.attachedRigidbody;
+			if (body != null && body.gameObject != self.gameObject && self != null) body.gameObject.SendMessage(message, other, SendMessageOptions.DontRequireReceiver);
+		}
+
 		static IEnumerable<RaycastHit> Hits(Ray ray, float radius, float maxDistance, int layerMask)
 		{
 			foreach (Collider c in Engine.FindObjects(typeof(Collider)).Cast<Collider>())
