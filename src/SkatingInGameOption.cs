@@ -2,15 +2,23 @@ using UnityEngine;
 
 /// <summary>
 /// The pause menu. SkatingGUIHandler adds it on the first pause and activates it again on later
-/// ones; while it is active the game is paused and the skating sounds are muted. Its resume_game
-/// deactivates it and restarts both.
+/// ones; while it is active the game is paused, the skating sounds are muted and its view is
+/// shown. Its resume button, like SkatingGUIHandler.resume_game by key, deactivates it and restarts
+/// both.
 /// </summary>
 public class SkatingInGameOption : MonoBehaviour
 {
 	private bool m_isActive;
+	private GameObject m_view;
 
 	void Awake()
 	{
+		m_view = Instantiate(Resources.Load(CONST.UI_PREFAB_BASE_PATH + "INGAME_OPTION_" + CONST.GetResolutionText())) as GameObject;
+		m_view.transform.parent = transform;
+		UIButton resumeButton = m_view.transform.FindChild("BTN_RESUME").GetComponent<UIButton>();
+		resumeButton.scriptWithMethodToInvoke = this;
+		resumeButton.methodToInvoke = "OnResume";
+
 		// The first pause only adds this component, it does not call ActivateOption.
 		ActivateOption();
 	}
@@ -18,6 +26,7 @@ public class SkatingInGameOption : MonoBehaviour
 	public void ActivateOption()
 	{
 		m_isActive = true;
+		m_view.SetActive(true);
 		GameController.INSTANCE.PauseGame();
 		SkatingSoundHandler.INSTANCE.mute_skatingFX(true);
 	}
@@ -25,6 +34,7 @@ public class SkatingInGameOption : MonoBehaviour
 	public void DeActivateOption()
 	{
 		m_isActive = false;
+		m_view.SetActive(false);
 	}
 
 	public bool IsActive()
@@ -39,5 +49,10 @@ public class SkatingInGameOption : MonoBehaviour
 	public bool CanControllerResume()
 	{
 		return m_isActive;
+	}
+
+	void OnResume()
+	{
+		SkatingGUIHandler.INSTANCE.resume_game();
 	}
 }
