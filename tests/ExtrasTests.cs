@@ -20,7 +20,6 @@ public class ExtrasTests : IDisposable
 
 	public void Dispose()
 	{
-		Input.ConnectJoysticks();
 		Engine.Reset();
 	}
 
@@ -57,8 +56,9 @@ public class ExtrasTests : IDisposable
 			Assert.Null(GameObject.Find("TRICK_LIST_PAGE_1_1280(Clone)"));
 			Assert.True(Shown("PAGES/2") && !Shown("PAGES/1"));
 
-			// A game pad plugged in and pressed: the next page is the game pad's.
-			Input.ConnectJoysticks("pad");
+			// A game pad plugged in (its first press), seen by the driver's periodic check, and pressed:
+			// the next page is the game pad's.
+			Program.Run("key JoystickButton3");
 			Engine.Run(4.1f);
 			Program.Run("key JoystickButton3");
 			Assert.Equal(eUIInputMode.GAMEPAD, CONST.GetInputMode());
