@@ -18,7 +18,7 @@ public static class Program
 	public static readonly Dictionary<string, string[]> SceneTable = new Dictionary<string, string[]>
 	{
 		{ "RR_Intro", new[] { "RRIntroController" } },
-		{ "IntroLoading", new string[0] },
+		{ "IntroLoading", new[] { "UISoundController" } },
 		{ "main_menu", new string[0] },
 		{ "character_mod", new string[0] },
 		{ "skateboard_mod", new string[0] },

@@ -110,8 +110,10 @@ public class RRInput : MonoBehaviour {
 			isSonyEricssonDevice = true;
 		}
 		
-		// Exactly one driver is created per device, so the list always holds a single entry and
-		// the loops below run once.
+		// The Fire TV and the Xperia Play get their own driver alone. Elsewhere a pad driver (the HID
+		// axes on the phones, the engine's default axis names on the desktop players) and the
+		// keyboard stand side by side: KeyboardController looks the keyboard up, and a pad's removal
+		// hands input to it.
 		if (RREtcetera.IsAmazonFireTV()) {
 			RRControllerAmazon ctrlAmazon = new RRControllerAmazon();
 			this.m_arControllers.Add(ctrlAmazon);
@@ -119,8 +121,9 @@ public class RRInput : MonoBehaviour {
 			RRControllerXperia ctrlXperia = new RRControllerXperia();
 			this.m_arControllers.Add(ctrlXperia);
 		} else {
-			RRControllerHIDJoystick ctrlHIDJoystick = new RRControllerHIDJoystick ();
+			RRControllerBase ctrlHIDJoystick = (Application.platform == RuntimePlatform.Android || Application.platform == RuntimePlatform.IPhonePlayer) ? (RRControllerBase)new RRControllerHIDJoystick () : new RRControllerJoystick ();
 			this.m_arControllers.Add(ctrlHIDJoystick);
+			this.m_arControllers.Add(new RRControllerKeyboard());
 		}
 	}
 	

@@ -56,7 +56,8 @@ namespace RRPlugin
 
 		public class PlatformDefinition
 		{
-			public bool CloudEnabled { get { return false; } }
+			/// <summary>On only while a test has put a cloud service there (RRCloud.SetModeForTest).</summary>
+			public bool CloudEnabled { get { return RRPlugins.GetInstance().Cloud.IsImplemented(); } }
 		}
 
 		public class TwitterDefinition

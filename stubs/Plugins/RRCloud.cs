@@ -1,4 +1,4 @@
-// Stand-in for the maker's cloud save: no cloud is here, so it is unavailable and switched off.
+// Stand-in for the maker's cloud save: no cloud is here, so it is unavailable and switched off; only a test's own call (SetModeForTest) puts one there.
 using System;
 using UnityEngine;
 
@@ -16,7 +16,7 @@ namespace RRPlugin
 			SYNCED
 		}
 
-		/// <summary>IDLE: the service is not working (always, here).</summary>
+		/// <summary>OPERATING: a synchronisation is under way; IDLE: none is.</summary>
 		public enum eRRCloudState
 		{
 			IDLE,
@@ -25,24 +25,56 @@ namespace RRPlugin
 
 		public static bool s_doLogs;
 
+		private bool m_implemented;
+		private bool m_available;
+		private RRCloudSave m_cloudSave;
+
 		public eRRCloudMode Mode { get; set; } = eRRCloudMode.Disable;
-		public eRRCloudState State { get { return eRRCloudState.IDLE; } }
-		public RRCloudSave LastCloudSaveConflict { get { return null; } }
+		public eRRCloudState State { get; private set; } = eRRCloudState.IDLE;
+		/// <summary>The cloud's save when it differs from this device's; null when there is none.</summary>
+		public RRCloudSave LastCloudSaveConflict { get { return m_cloudSave; } }
 		public bool isDebug { get; set; }
 
 		public bool IsImplemented()
 		{
-			return false;
+			return m_implemented;
 		}
 
+		/// <summary>Whether a cloud can be reached.</summary>
 		public bool IsAvailable()
 		{
-			return false;
+			return m_available;
 		}
 
+		/// <summary>
+		/// Brings the cloud in step with this device's save: with a cloud to reach, the cloud then
+		/// holds this device's save and no conflict remains; with none, the synchronisation stays
+		/// under way and never ends.
+		/// </summary>
 		public void Synchronize()
 		{
-			Debug.Log("RRCloud: no cloud here");
+			if (!IsAvailable())
+			{
+				Debug.Log("RRCloud: no cloud here");
+				State = eRRCloudState.OPERATING;
+				return;
+			}
+			m_cloudSave = null;
+			State = eRRCloudState.IDLE;
+		}
+
+		/// <summary>
+		/// For tests only: a cloud service in aMode (Disable: none, as at the start). aCloudSave is
+		/// the save that the cloud holds and that differs from this device's; null when the cloud
+		/// cannot be reached. Nothing in the game calls this.
+		/// </summary>
+		public void SetModeForTest(eRRCloudMode aMode, RRCloudSave aCloudSave)
+		{
+			m_implemented = aMode != eRRCloudMode.Disable;
+			m_available = aCloudSave != null;
+			m_cloudSave = aCloudSave;
+			Mode = aMode;
+			State = eRRCloudState.IDLE;
 		}
 	}
 
