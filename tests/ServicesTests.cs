@@ -183,4 +183,34 @@ public class ServicesTests : IDisposable
 		service.PassDaysForTest(2);
 		Assert.Equal(steps[0], SkateboardDailyReward.TryConsumeReward(screen, "NextPopup"));
 	}
+
+	[Fact]
+	public void ALevelTakesTheFrameRateAntiAliasingTextureLimitFogAndEffectsOfTheCurrentQualityLevel()
+	{
+		SkateboardQualityLevelDefinition quality = SkateboardQualitySettings.Instance.GetCurrentQuality();
+		Application.targetFrameRate = 60;
+		QualitySettings.antiAliasing = 8;
+		QualitySettings.masterTextureLimit = 3;
+		RenderSettings.fog = !quality.Fog.GetValue(CONST.GAME_MODE);
+
+		// The objects of a level scene that SkateLevelInfo looks for, and the level info itself.
+		new GameObject("SFX");
+		new GameObject("ParticleTriggers");
+		GameObject camera = new GameObject("Main Camera");
+		camera.tag = "MainCamera";
+		camera.AddComponent<Camera>();
+		new GameObject("SFX_snow").transform.parent = camera.transform;
+		SkateLevelInfo level = new GameObject("Level").AddComponent<SkateLevelInfo>();
+		level.lightingInfo = new RRLevelInfo.LightingInfo();
+		Engine.Frame();
+
+		Assert.Equal(quality.Framerate.GetValue(CONST.GAME_MODE), Application.targetFrameRate);
+		Assert.Equal(quality.AntiAliasing.GetValue(CONST.GAME_MODE), QualitySettings.antiAliasing);
+		Assert.Equal(quality.TextureSize.GetValue(CONST.GAME_MODE), QualitySettings.masterTextureLimit);
+		Assert.Equal(quality.Fog.GetValue(CONST.GAME_MODE), RenderSettings.fog);
+		Assert.Equal(quality.LevelSFX.GetValue(CONST.GAME_MODE), GameObject.Find("SFX") != null);
+		Assert.Equal(quality.WeatherEffect.GetValue(CONST.GAME_MODE), GameObject.Find("ParticleTriggers") != null && camera.transform.Find("SFX_snow") != null);
+		Assert.Equal(quality.PickupVanishEffect.GetValue(CONST.GAME_MODE), level.vanishParticlesParent != null);
+		Assert.Same(level, SkateLevelInfo.Instance);
+	}
 }
