@@ -82,6 +82,7 @@ public class ServicesTests : IDisposable
 		Engine.Run(3f);
 		Assert.Equal(CONST.MAIN_MENU, Application.loadedLevelName);
 
+		CongratsHandler.NEXT_SCENE = string.Empty;
 		Program.Load(CONST.CONGRATS);
 		Engine.Run(0.5f);
 		Program.Run("key Return");
@@ -201,7 +202,6 @@ public class ServicesTests : IDisposable
 		camera.AddComponent<Camera>();
 		new GameObject("SFX_snow").transform.parent = camera.transform;
 		SkateLevelInfo level = new GameObject("Level").AddComponent<SkateLevelInfo>();
-		level.lightingInfo = new RRLevelInfo.LightingInfo();
 		Engine.Frame();
 
 		Assert.Equal(quality.Framerate.GetValue(CONST.GAME_MODE), Application.targetFrameRate);
