@@ -25,13 +25,15 @@ public static class LevelScenes
 		Engine.Scenes[CONST.TUTORIAL] = () =>
 		{
 			Build();
+			TutorialScene.Build();
 			if (tutorialScreen != null) tutorialScreen();
 		};
 	}
 
 	/// <summary>
 	/// The host's `level MODE [INDEX]`: does what the level selection (a scene with no controller in src) does
-	/// before it leaves, the game mode and the profile's current level, then opens the level's scene.
+	/// before it leaves, the game mode and the profile's current level, then opens the level's scene (the
+	/// tutorial's scene in Tutorial mode, as the menus that start the tutorial do).
 	/// </summary>
 	public static void Play(string arg)
 	{
@@ -39,7 +41,7 @@ public static class LevelScenes
 		CONST.GAME_MODE = (GameMode)Enum.Parse(typeof(GameMode), parts[0], true);
 		int index = parts.Length > 1 ? int.Parse(parts[1]) : 0;
 		SkateboardPlayerProfileManager.Instance.GetCurrentProfile().CurrentLevelIndex = index;
-		Program.Load(SkateboardGameDatabase.Instance.LevelDefinitions[index].LevelSceneName);
+		Program.Load(CONST.GAME_MODE == GameMode.Tutorial ? CONST.TUTORIAL : SkateboardGameDatabase.Instance.LevelDefinitions[index].LevelSceneName);
 	}
 
 	static void Build()
