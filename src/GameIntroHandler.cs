@@ -102,11 +102,11 @@ public class GameIntroHandler : MonoBehaviour {
 				
 				// Retries a launch that LaunchGame had deferred.
 				if( m_hasPendingSkip  )
-					StartGame();
+					LaunchGame();
 			}
 		} else {
 			if(m_hasPendingSkip  )
-				StartGame();
+				LaunchGame();
 		}
 	}
 	
