@@ -30,7 +30,7 @@ public static class Program
 		{ "extras_menu", new[] { "ExtrasMenuHandler" } },
 		{ "session_results", new[] { "SessionResultHandler" } },
 		{ "skate_shop", new[] { "SkateShopHandler" } },
-		{ "multi_player", new[] { "MultiPlayerUIHandler" } },
+		{ "multi_player", new[] { "MultiPlayerUIHandler", "MultiplayerLevelController" } },
 		{ "leader_board", new[] { "LeaderBoardHandler" } },
 		{ "congrats", new[] { "CongratsHandler" } },
 		{ "achievements", new[] { "AchievementsHandler" } },
@@ -49,13 +49,32 @@ public static class Program
 		Engine.Scenes[scene] = () =>
 		{
 			if (controllers.Length == 0) Console.WriteLine("[scene] " + scene + " has no controller in src: it loads empty");
+			List<Component> roots = new List<Component>();
 			foreach (string name in controllers)
 			{
 				Type type = Engine.FindType(name);
 				if (type == null) Console.WriteLine("[scene] " + scene + ": " + name + " is not in the build");
-				else new GameObject(name).AddComponent(type);
+				else roots.Add(new GameObject(name).AddComponent(type));
 			}
+			Link(roots);
 		};
+	}
+
+	/// <summary>
+	/// As a scene file does: a serialized field of one scene controller whose type is another controller
+	/// of the scene refers to it (e.g. MultiPlayerUIHandler.m_multiplayerLevelController).
+	/// </summary>
+	static void Link(List<Component> roots)
+	{
+		foreach (Component owner in roots)
+		{
+			foreach (FieldInfo f in owner.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+			{
+				if (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) continue;
+				Component target = roots.FirstOrDefault(c => c != owner && f.FieldType.IsInstanceOfType(c));
+				if (target != null && f.GetValue(owner) == null) f.SetValue(owner, target);
+			}
+		}
 	}
 
 	public static int Main(string[] args)
