@@ -71,6 +71,15 @@ namespace Sfs2X
 			}
 		}
 
+		/// <summary>As the client's own test hook: the connection drops abruptly, as when the network goes.</summary>
+		public void KillConnection()
+		{
+			if (IsConnected)
+			{
+				LocalServer.Disconnect(this, "unknown");
+			}
+		}
+
 		public void InitUDP(string udpHost, int udpPort)
 		{
 			Raise(SFSEvent.UDP_INIT, "success", true);
