@@ -1,0 +1,182 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using Sfs2X;
+using Sfs2X.Core;
+using Sfs2X.Entities;
+using Sfs2X.Entities.Data;
+using Sfs2X.Requests;
+using UnityEngine;
+using Xunit;
+
+/// <summary>The multiplayer lobby and match, against the in-process server stand-in; the other player is a bare client of it.</summary>
+public class MultiplayerTests : IDisposable
+{
+	static MultiplayerTests()
+	{
+		Environment.SetEnvironmentVariable("GAME_PREFS_DIR", Path.Combine(Path.GetTempPath(), "multiplayer-tests-" + Guid.NewGuid().ToString("N")));
+	}
+
+	readonly List<Opponent> m_opponents = new List<Opponent>();
+
+	public MultiplayerTests()
+	{
+		Engine.Reset();
+		Program.RegisterScenes();
+	}
+
+	public void Dispose()
+	{
+		// The server stand-in lives as long as the process: every client leaves it, so no room stays open for the next test.
+		if (SmartFoxConnection.IsInitialized) SmartFoxConnection.Connection.Disconnect();
+		foreach (Opponent o in m_opponents) o.Sfs.Disconnect();
+		Engine.Reset();
+		CONST.GAME_MODE = GameMode.UnDefine;
+	}
+
+	/// <summary>The other player: a client that logs in and joins the lobby as the game does, then sends what the test says.</summary>
+	sealed class Opponent
+	{
+		public readonly SmartFox Sfs = new SmartFox(false);
+		public readonly List<KeyValuePair<string, ISFSObject>> Responses = new List<KeyValuePair<string, ISFSObject>>();
+		public Room Joined;
+		public string JoinError;
+
+		public Opponent()
+		{
+			Sfs.AddEventListener(SFSEvent.ROOM_JOIN, e => Joined = (Room)e.Params["room"]);
+			Sfs.AddEventListener(SFSEvent.ROOM_JOIN_ERROR, e => JoinError = (string)e.Params["errorMessage"]);
+			Sfs.AddEventListener(SFSEvent.EXTENSION_RESPONSE, e => Responses.Add(new KeyValuePair<string, ISFSObject>((string)e.Params["cmd"], (ISFSObject)e.Params["params"])));
+			Sfs.Connect("127.0.0.1", 9933);
+			Sfs.ProcessEvents();
+			Sfs.Send(new LoginRequest(string.Empty, string.Empty, "Skateparty3"));
+			Sfs.Send(new JoinRoomRequest("The Lobby"));
+			Sfs.ProcessEvents();
+		}
+
+		public void Send(string cmd, params object[] keysAndValues)
+		{
+			ISFSObject p = new SFSObject();
+			for (int i = 0; i < keysAndValues.Length; i += 2)
+			{
+				if (keysAndValues[i + 1] is bool b) p.PutBool((string)keysAndValues[i], b);
+				else p.PutUtfString((string)keysAndValues[i], (string)keysAndValues[i + 1]);
+			}
+			Sfs.Send(new ExtensionRequest(cmd, p));
+			Sfs.ProcessEvents();
+		}
+
+		/// <summary>The user info the game sends: its rider, board and course, all as text.</summary>
+		public void SendUserInfo(string name, int levelIndex)
+		{
+			Hashtable info = new Hashtable();
+			foreach (string key in new[] { "char_profile_index", "char_outfit", "char_shoe", "char_board", "char_truck", "char_wheel" }) info[key] = "0";
+			info["name"] = name;
+			info["level_index"] = levelIndex.ToString();
+			info["game_time"] = "60";
+			Send("sendUserInfo", "payload", MiniJsonExtensions.toJson(info));
+		}
+
+		public string Payload(string cmd)
+		{
+			Sfs.ProcessEvents();
+			KeyValuePair<string, ISFSObject> r = Responses.FindLast(x => x.Key == cmd);
+			return r.Value == null ? null : r.Value.GetSFSObject("data").GetUtfString("payload");
+		}
+	}
+
+	Opponent NewOpponent()
+	{
+		Opponent o = new Opponent();
+		m_opponents.Add(o);
+		return o;
+	}
+
+	/// <summary>Boots and opens the lobby in host or join mode, with its first-time tip closed.</summary>
+	static void OpenLobby(string tab)
+	{
+		Program.Boot();
+		// The main menu, which is not in src, chooses the game mode before the lobby opens.
+		CONST.GAME_MODE = GameMode.MultiPlayer;
+		Program.Load(CONST.MULTI_PLAYER);
+		Engine.Run(0.5f);
+		Program.Run("tap POPUP_LARGE/BTN_CLOSE");
+		Program.Run("tap " + tab);
+		Program.Run("tap POPUP_LARGE/BTN_CLOSE");
+	}
+
+	static string Text(string path)
+	{
+		GameObject go = GameObject.Find(path);
+		return go == null ? null : go.GetComponent<SpriteText>().Text;
+	}
+
+	static SmartFox Game { get { return SmartFoxConnection.Connection; } }
+
+	[Fact]
+	public void HostingALockedCourseIsRefusedAndTheGameStaysInTheLobby()
+	{
+		OpenLobby("TOGGLE_HOST");
+		Program.Run("tap BTN_RIGHT_ARROW");
+		Assert.Equal(Language.Get("track_select_ghost_town_title"), Text("HOSTMODE/LOCATION_NAME_TEXT"));
+		Assert.False(SkateboardPlayerProfileManager.Instance.GetCurrentProfile().IsLevelUnlocked(1));
+
+		Program.Run("tap BTN_CONTINUE");
+		Engine.Run(1f);
+
+		Assert.Equal(Language.Get(EN_LANG.LOCK_TEXT), Text("POPUP_LARGE/TITLE_TEXT"));
+		Assert.Equal("The Lobby", Game.LastJoinedRoom.Name);
+		Assert.Equal("No open game to join", TryJoin(NewOpponent()));
+	}
+
+	static string TryJoin(Opponent o)
+	{
+		o.Send("join_game", "private", false, "host_id", string.Empty);
+		return o.JoinError;
+	}
+
+	[Fact]
+	public void HostingAnUnlockedCourseSendsHostGameWaitsTwentySecondsThenOffersToTryAgain()
+	{
+		OpenLobby("TOGGLE_HOST");
+		Assert.Equal(Language.Get("track_select_military_base_title"), Text("HOSTMODE/LOCATION_NAME_TEXT"));
+
+		Program.Run("tap BTN_CONTINUE");
+		Engine.Run(1f);
+
+		Assert.True(Game.LastJoinedRoom.IsGame);
+		Assert.Contains(Game.MySelf.Name, Game.LastJoinedRoom.Name);
+		Assert.Equal(eNetworkMode.Server, CONST.SESSION_MODE);
+		Assert.StartsWith(Language.Get("popup_connecting_wait_text"), Text("POPUP_SMALL/BODY_TEXT"));
+		Engine.Run(18f);
+		Assert.Equal(CONST.MULTI_PLAYER, Application.loadedLevelName);
+
+		Engine.Run(1.5f);
+		Assert.Equal(Language.Get("popup_unable_to_connect_text"), Text("POPUP_LARGE/BODY_TEXT").Trim());
+		SmartFox first = Game;
+		Program.Run("tap BTN_YES");
+		Engine.Run(1f);
+		Assert.NotSame(first, Game);
+		Assert.True(Game.LastJoinedRoom.IsGame);
+	}
+
+	[Fact]
+	public void ASecondClientJoinsTheHostedGameAndBothLoadTheLevel()
+	{
+		OpenLobby("TOGGLE_HOST");
+		Program.Run("tap BTN_CONTINUE");
+		Engine.Run(1f);
+
+		Opponent rival = NewOpponent();
+		TryJoin(rival);
+		Assert.Equal(Game.LastJoinedRoom, rival.Joined);
+		rival.SendUserInfo("RIVAL", 0);
+		Engine.Run(3f);
+
+		string level = SkateboardGameDatabase.Instance.LevelDefinitions[0].LevelSceneName;
+		Assert.Equal(level, rival.Payload("loadlevel"));
+		Assert.StartsWith(level, Application.loadedLevelName);
+		Assert.Equal("RIVAL", OnlineConnectionManager.multiplayerOpponent.OpponentName);
+	}
+}
