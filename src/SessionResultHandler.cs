@@ -1157,6 +1157,7 @@ public class SessionResultHandler : UIController
 		Debug.Log("StartSimulation");
 		
 		RollCareerTotal();
+		SaveLocalCareerLeaderboards();
 
 		 // The session score and the combo go to the leaderboard only in Career mode. The career
 		 // total is reported in every mode whenever the player is signed in.
