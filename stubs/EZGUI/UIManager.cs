@@ -2,8 +2,10 @@
 using UnityEngine;
 
 /// <summary>
-/// The UI's manager: a single instance (made on first use, kept across scenes, on an
-/// orthographic UI camera). While input is locked or blocked no control receives a tap.
+/// The UI's manager: a single instance (made on first use, on an orthographic UI camera). It is
+/// a scene's object: the game locks input before it loads a scene (UIController.LoadLevelByName)
+/// and nothing unlocks it after, so the lock goes with the scene. While input is locked or
+/// blocked no control receives a tap.
 /// </summary>
 public class UIManager : MonoBehaviour
 {
@@ -32,7 +34,6 @@ public class UIManager : MonoBehaviour
 			if (s_instance == null)
 			{
 				GameObject go = new GameObject("UIManager");
-				DontDestroyOnLoad(go);
 				go.AddComponent<Camera>().orthographic = true;
 				s_instance = go.AddComponent<UIManager>();
 			}
