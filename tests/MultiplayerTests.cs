@@ -20,10 +20,15 @@ public class MultiplayerTests : IDisposable
 
 	readonly List<Opponent> m_opponents = new List<Opponent>();
 
+	readonly AppType m_appType = CONST.APP_TYPE;
+
 	public MultiplayerTests()
 	{
 		Engine.Reset();
+		PlayerPrefs.DeleteAll();
 		Program.RegisterScenes();
+		// A new run of the game: the heartbeat clock starts with the engine's time.
+		OnlineConnectionManager.lastHeartbeatTime = 0f;
 	}
 
 	public void Dispose()
@@ -32,7 +37,9 @@ public class MultiplayerTests : IDisposable
 		if (SmartFoxConnection.IsInitialized) SmartFoxConnection.Connection.Disconnect();
 		foreach (Opponent o in m_opponents) o.Sfs.Disconnect();
 		Engine.Reset();
+		PlayerPrefs.DeleteAll();
 		CONST.GAME_MODE = GameMode.UnDefine;
+		CONST.APP_TYPE = m_appType;
 	}
 
 	/// <summary>The other player: a client that logs in and joins the lobby as the game does, then sends what the test says.</summary>
@@ -61,6 +68,7 @@ public class MultiplayerTests : IDisposable
 			for (int i = 0; i < keysAndValues.Length; i += 2)
 			{
 				if (keysAndValues[i + 1] is bool b) p.PutBool((string)keysAndValues[i], b);
+				else if (keysAndValues[i + 1] is int n) p.PutInt((string)keysAndValues[i], n);
 				else p.PutUtfString((string)keysAndValues[i], (string)keysAndValues[i + 1]);
 			}
 			Sfs.Send(new ExtensionRequest(cmd, p));
@@ -115,7 +123,7 @@ public class MultiplayerTests : IDisposable
 	static SmartFox Game { get { return SmartFoxConnection.Connection; } }
 
 	[Fact]
-	public void HostingALockedCourseIsRefusedAndTheGameStaysInTheLobby()
+	public void HostingALockedCourseIsRefusedAndBackLeavesTheServerForBoardMod()
 	{
 		OpenLobby("TOGGLE_HOST");
 		Program.Run("tap BTN_RIGHT_ARROW");
@@ -128,6 +136,16 @@ public class MultiplayerTests : IDisposable
 		Assert.Equal(Language.Get(EN_LANG.LOCK_TEXT), Text("POPUP_LARGE/TITLE_TEXT"));
 		Assert.Equal("The Lobby", Game.LastJoinedRoom.Name);
 		Assert.Equal("No open game to join", TryJoin(NewOpponent()));
+
+		// Back keeps the course for the next visit: the first one, which is open.
+		Program.Run("tap POPUP_LARGE/BTN_CLOSE");
+		Program.Run("tap BTN_LEFT_ARROW");
+		Assert.Equal(Language.Get("track_select_military_base_title"), Text("HOSTMODE/LOCATION_NAME_TEXT"));
+		SmartFox game = Game;
+		Program.Run("tap BTN_BACK");
+		Engine.Run(1f);
+		Assert.Equal(CONST.BOARD_MOD, Application.loadedLevelName);
+		Assert.False(game.IsConnected);
 	}
 
 	static string TryJoin(Opponent o)
@@ -161,22 +179,112 @@ public class MultiplayerTests : IDisposable
 		Assert.True(Game.LastJoinedRoom.IsGame);
 	}
 
-	[Fact]
-	public void ASecondClientJoinsTheHostedGameAndBothLoadTheLevel()
+	/// <summary>The game hosts the first course, a second client joins and sends its user info, and both go to the level.</summary>
+	Opponent StartMatch()
 	{
 		OpenLobby("TOGGLE_HOST");
 		Program.Run("tap BTN_CONTINUE");
 		Engine.Run(1f);
-
 		Opponent rival = NewOpponent();
 		TryJoin(rival);
-		Assert.Equal(Game.LastJoinedRoom, rival.Joined);
 		rival.SendUserInfo("RIVAL", 0);
 		Engine.Run(3f);
+		return rival;
+	}
+
+	[Fact]
+	public void ASecondClientJoinsTheHostedGameAndBothLoadTheLevel()
+	{
+		Opponent rival = StartMatch();
 
 		string level = SkateboardGameDatabase.Instance.LevelDefinitions[0].LevelSceneName;
 		Assert.Equal(level, rival.Payload("loadlevel"));
 		Assert.StartsWith(level, Application.loadedLevelName);
 		Assert.Equal("RIVAL", OnlineConnectionManager.multiplayerOpponent.OpponentName);
+		Assert.Contains(rival.Responses, r => r.Key == "heartbeat");
+		Assert.NotNull(GameObject.Find("SkatingMMPlayer"));
+	}
+
+	[Fact]
+	public void TheOpponentsModelFollowsWhatArrivesAndItsQuittingEndsTheMatchThroughThePopup()
+	{
+		Opponent rival = StartMatch();
+		rival.Send("sendState", "state", (int)MultiplayerController.eMultiplayerState.introskip);
+		Engine.Run(2f);
+		rival.Send("sendState", "state", (int)MultiplayerController.eMultiplayerState.playing);
+		// Type 0: time, then the rider's and the board's position and rotation, animation, blend, sounds, scales, score, clock.
+		rival.Send("sendTransform", "payload", "0|1.5:10,0,20,0,90,0,10,0,20,0,90,0,idle,0.3,0,0,1,1,1,1,1,1,1234,170,50");
+		Engine.Run(1f);
+
+		Assert.Equal(MultiplayerController.eMultiplayerState.playing, MultiplayerController.LocalState);
+		Assert.Equal(new Vector3(10f, 0.5f, 20f), GameObject.Find("SkatingMMPlayer").transform.position);
+		Assert.Equal("1,234", Text("TOP/OPPONENT/UI_opponent_score"));
+		Assert.Contains(rival.Responses, r => r.Key == "transform");
+
+		rival.Send("sendState", "state", (int)MultiplayerController.eMultiplayerState.quitgame);
+		Engine.Run(1f);
+		Assert.Equal(Language.Get("mm_peer_disconnected_eng"), Text("POPUP_SMALL/BODY_TEXT").Trim());
+		Assert.Equal(SkatingScore.eMultiplayerQuitType.RemoteDisconnected, SkatingScore.MULTIPLAYER_DISCONNECT_TYPE);
+	}
+
+	[Fact]
+	public void ALostConnectionInTheMatchRaisesTheDisconnectPopupAndTheResultsCompareTheScores()
+	{
+		Opponent rival = StartMatch();
+		rival.Send("sendTransform", "payload", "0|1.5:10,0,20,0,90,0,10,0,20,0,90,0,idle,0.3,0,0,1,1,1,1,1,1,1234,170,50");
+
+		Engine.Run(0.5f);
+		Game.KillConnection();
+		Engine.Run(1f);
+		Assert.Equal(MultiplayerController.eMultiplayerState.quitgame, MultiplayerController.MultiplayerState);
+		Assert.Equal(Language.Get("mm_connection_lost_text"), Text("POPUP_SMALL/TITLE_TEXT"));
+
+		Program.Run("tap POPUP_SMALL/BTN_CLOSE");
+		Engine.Run(3f);
+		// The lite app offers its upgrade (a screen not in src) before the results; the test goes on to them.
+		Assert.Equal(CONST.UPGRADE_LITE, Application.loadedLevelName);
+		Assert.Equal(CONST.SESSION_RESULT, CONST.NEXT_LEVEL);
+		Program.Load(CONST.NEXT_LEVEL);
+		Engine.Run(1f);
+		Assert.Equal(Language.Get("result_you_lost_text"), Text("MM_RESULT/RESULT_TEXT"));
+	}
+
+	[Fact]
+	public void JoiningPrivatelyNeedsTheHostsNameThenJoinsTheHostsGameAndLoadsItsLevel()
+	{
+		OpenLobby("TOGGLE_JOIN");
+		Program.Run("tap BTN_MODE_RIGHT");
+		Program.Run("tap BTN_CONTINUE");
+		Engine.Run(1f);
+		Assert.Equal(Language.Get("popup_mm_private_missingname_text"), Text("POPUP_LARGE/BODY_TEXT").Trim());
+		Assert.Equal("The Lobby", Game.LastJoinedRoom.Name);
+
+		Program.Run("tap POPUP_LARGE/BTN_CLOSE");
+		Program.Run("tap PRIVATE_MODE/BTN_NAME");
+		Engine.Run(0.1f);
+		Program.Run("text rival");
+		Engine.Run(0.1f);
+		Program.Run("tap BTN_CONFIRM");
+		Assert.Equal("RIVAL", Text("PRIVATE_MODE/UINameText"));
+		Program.Run("tap BTN_CONTINUE");
+		Engine.Run(1f);
+		// No game is open under that name: the stand-in refuses the join and the game waits.
+		Assert.Equal("The Lobby", Game.LastJoinedRoom.Name);
+
+		Opponent host = NewOpponent();
+		host.Send("host_game", "private", true, "host_id", "RIVAL");
+		host.SendUserInfo("RIVAL", 0);
+		Engine.Run(20f);
+		Program.Run("tap BTN_YES");
+		Engine.Run(1f);
+		Assert.Equal(host.Joined, Game.LastJoinedRoom);
+		Assert.Equal(eNetworkMode.Client, CONST.SESSION_MODE);
+		Assert.NotNull(host.Payload("userinfo"));
+
+		string level = SkateboardGameDatabase.Instance.LevelDefinitions[0].LevelSceneName;
+		host.Send("loadLevel", "payload", level);
+		Engine.Run(3f);
+		Assert.StartsWith(level, Application.loadedLevelName);
+		Assert.Equal(60, CONST.MM_GAME_TIME);
 	}
 }

@@ -85,8 +85,14 @@ namespace Sfs2X
 			Raise(SFSEvent.UDP_INIT, "success", true);
 		}
 
+		/// <summary>As the client does, a request made while not connected is not sent: it is only logged.</summary>
 		public void Send(IRequest request)
 		{
+			if (!IsConnected)
+			{
+				Log(LogLevel.WARN, "Not connected: " + request.GetType().Name + " is not sent");
+				return;
+			}
 			Log(LogLevel.DEBUG, "Sending " + request.GetType().Name);
 			if (request is JoinRoomRequest)
 			{
