@@ -1,7 +1,7 @@
 // The start: does the engine's part for the game. It holds the scene table, boots from the first scene,
 // opens the scene named on the command line once IntroLoading is reached, runs frames and reads typed
 // commands from standard input between frames:
-//   wait SECONDS | tap PATH | key KEYCODE [SECONDS] | text STRING | load SCENE | level MODE [INDEX] | mode MODE | show | scene
+//   wait SECONDS | tap PATH | key KEYCODE [SECONDS] | text STRING | load SCENE | level MODE [INDEX] | show | scene
 // End of input quits.
 using System;
 using System.Collections.Generic;
@@ -159,10 +159,6 @@ public static class Program
 			case "level":
 				LevelScenes.Play(arg);
 				Console.WriteLine("scene " + Application.loadedLevelName);
-				break;
-			case "mode":
-				// What the main menu (not in src) does when the player picks a mode, e.g. MultiPlayer before the lobby.
-				CONST.GAME_MODE = (GameMode)Enum.Parse(typeof(GameMode), arg, true);
 				break;
 			case "show":
 				Console.WriteLine("scene " + Application.loadedLevelName);
