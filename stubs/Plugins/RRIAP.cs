@@ -16,6 +16,17 @@ namespace RRPlugin
 		public static event Action OnProductPurchasedFailEvent;
 		public static event Action OnProductPurchasedCancelEvent;
 
+		/// <summary>A new start of the app (Engine.Reset) drops the listeners of the one before.</summary>
+		static RRIAP()
+		{
+			Engine.Resetting += () =>
+			{
+				OnProductPurchasedEvent = null;
+				OnProductPurchasedFailEvent = null;
+				OnProductPurchasedCancelEvent = null;
+			};
+		}
+
 		/// <summary>The store's product list: formatted price by store id (the prices the shop reports to analytics).</summary>
 		private static readonly Dictionary<string, string> s_prices = new Dictionary<string, string>
 		{

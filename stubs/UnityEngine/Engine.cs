@@ -508,9 +508,13 @@ namespace UnityEngine
 			PlayerPrefs.Save();
 		}
 
+		/// <summary>Raised by Reset: what a stand-in keeps for the run in static fields (listeners of a plugin's static events) goes with it.</summary>
+		public static event Action Resetting;
+
 		/// <summary>Destroys every object, kept or not, and clears pending work (a fresh start for a test).</summary>
 		public static void Reset()
 		{
+			if (Resetting != null) Resetting();
 			foreach (GameObject go in SceneObjects()) if (go.transform.parent == null) DestroyNow(go);
 			s_objects.Clear();
 			s_pendingDestroy.Clear();
