@@ -10,6 +10,7 @@ public class ShopTests : IDisposable
 {
 	static readonly string s_prefsDir = Path.Combine(Path.GetTempPath(), "shop-tests-" + Guid.NewGuid().ToString("N"));
 	readonly AppType m_appType = CONST.APP_TYPE;
+	readonly string m_prefsDir = Environment.GetEnvironmentVariable("GAME_PREFS_DIR");
 
 	static ShopTests()
 	{
@@ -30,6 +31,7 @@ public class ShopTests : IDisposable
 	{
 		Engine.Reset();
 		CONST.APP_TYPE = m_appType;
+		Environment.SetEnvironmentVariable("GAME_PREFS_DIR", m_prefsDir);
 	}
 
 	static SkateboardPlayerProfile Profile { get { return SkateboardPlayerProfileManager.Instance.GetCurrentProfile(); } }
@@ -62,6 +64,7 @@ public class ShopTests : IDisposable
 			Assert.False(UIManager.instance.blockInput);
 		}
 		Program.Run("tap BTN_PACK_2");
+		Assert.True(PopUpController.GetInstance().IsPopupActive());
 		Program.Run("tap BUTTONS/BTN_SMALL_CANCEL");
 		Assert.Equal(exp, Profile.ProfileEXP);
 		Assert.False(Profile.IAPUnlockLocations || Profile.HasBoughtFirstBundle);
