@@ -11,6 +11,7 @@ public class ShopTests : IDisposable
 	static readonly string s_prefsDir = Path.Combine(Path.GetTempPath(), "shop-tests-" + Guid.NewGuid().ToString("N"));
 	readonly AppType m_appType = CONST.APP_TYPE;
 	readonly string m_prefsDir = Environment.GetEnvironmentVariable("GAME_PREFS_DIR");
+	readonly string m_congratsNext = CongratsHandler.NEXT_SCENE;
 
 	static ShopTests()
 	{
@@ -31,6 +32,7 @@ public class ShopTests : IDisposable
 	{
 		Engine.Reset();
 		CONST.APP_TYPE = m_appType;
+		CongratsHandler.NEXT_SCENE = m_congratsNext;
 		Environment.SetEnvironmentVariable("GAME_PREFS_DIR", m_prefsDir);
 	}
 
@@ -69,6 +71,23 @@ public class ShopTests : IDisposable
 		Assert.Equal(exp, Profile.ProfileEXP);
 		Assert.False(Profile.IAPUnlockLocations || Profile.HasBoughtFirstBundle);
 
+		Program.Run("tap BUTTONS/BTN_BACK");
+		Engine.Run(1);
+		Assert.Equal(CONST.MAIN_MENU, Application.loadedLevelName);
+	}
+
+	[Fact]
+	public void BackFromTheShopAfterCongratsGoesToTheSceneBeforeCongrats()
+	{
+		// As the session results send the player on to the shop through congrats.
+		CongratsHandler.NEXT_SCENE = CONST.SKATE_SHOP;
+		Program.Load(CONST.MAIN_MENU);
+		Program.Load(CONST.CONGRATS);
+		Program.Run("tap BTN_CONTINUE");
+		Engine.Run(1);
+		Assert.Equal(CONST.SKATE_SHOP, Application.loadedLevelName);
+
+		Program.Run("tap POPUP_LARGE/BTN_CLOSE");
 		Program.Run("tap BUTTONS/BTN_BACK");
 		Engine.Run(1);
 		Assert.Equal(CONST.MAIN_MENU, Application.loadedLevelName);
