@@ -53,7 +53,9 @@ public static class LevelScenes
 		ground.center = new Vector3(0f, -0.5f, 0f);
 		ground.size = new Vector3(2000f, 1f, 2000f);
 		Obj("stopfallbox_box", null, 0f, -50f, 0f);
-		Obj("rail01", Obj("raildata", null).transform, 0f, 0.5f, 30f);
+		// One rail ahead of the start: its nodes, of which a grind runs between the inner ones.
+		Transform rails = Obj("raildata", null).transform;
+		for (int i = 0; i < 6; i++) Obj("rail0" + (i + 1), rails, 0f, 1f, 12f * i);
 		Obj("restart01", Obj("restart", null).transform);
 
 		// A skater spawns 5 below its start marker.

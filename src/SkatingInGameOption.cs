@@ -4,7 +4,7 @@ using UnityEngine;
 /// The pause menu. SkatingGUIHandler adds it on the first pause and activates it again on later
 /// ones; while it is active the game is paused, the skating sounds are muted and its view is
 /// shown. Its resume button, like SkatingGUIHandler.resume_game by key, deactivates it and restarts
-/// both.
+/// both; its quit button ends the session, the only end a free skate session has.
 /// </summary>
 public class SkatingInGameOption : MonoBehaviour
 {
@@ -18,6 +18,9 @@ public class SkatingInGameOption : MonoBehaviour
 		UIButton resumeButton = m_view.transform.FindChild("BTN_RESUME").GetComponent<UIButton>();
 		resumeButton.scriptWithMethodToInvoke = this;
 		resumeButton.methodToInvoke = "OnResume";
+		UIButton quitButton = m_view.transform.FindChild("BTN_QUIT").GetComponent<UIButton>();
+		quitButton.scriptWithMethodToInvoke = this;
+		quitButton.methodToInvoke = "OnQuit";
 
 		// The first pause only adds this component, it does not call ActivateOption.
 		ActivateOption();
@@ -54,5 +57,14 @@ public class SkatingInGameOption : MonoBehaviour
 	void OnResume()
 	{
 		SkatingGUIHandler.INSTANCE.resume_game();
+	}
+
+	/// <summary>
+	/// Leaves as the engine's ForceExit does, which the disconnect popups also name: time runs
+	/// again, the open combo is banked and exit_game loads the next scene.
+	/// </summary>
+	void OnQuit()
+	{
+		GameController.INSTANCE.engine.SendMessage("ForceExit");
 	}
 }
