@@ -31,7 +31,8 @@ public static class LevelScenes
 
 	/// <summary>
 	/// The host's `level MODE [INDEX]`: does what the level selection (a scene with no controller in src) does
-	/// before it leaves, the game mode and the profile's current level, then opens the level's scene.
+	/// before it leaves, the game mode and the profile's current level, then opens the level's scene; in the
+	/// Tutorial mode it opens the tutorial, as the menus' tutorial button does.
 	/// </summary>
 	public static void Play(string arg)
 	{
@@ -39,7 +40,7 @@ public static class LevelScenes
 		CONST.GAME_MODE = (GameMode)Enum.Parse(typeof(GameMode), parts[0], true);
 		int index = parts.Length > 1 ? int.Parse(parts[1]) : 0;
 		SkateboardPlayerProfileManager.Instance.GetCurrentProfile().CurrentLevelIndex = index;
-		Program.Load(SkateboardGameDatabase.Instance.LevelDefinitions[index].LevelSceneName);
+		Program.Load(CONST.GAME_MODE == GameMode.Tutorial ? CONST.TUTORIAL : SkateboardGameDatabase.Instance.LevelDefinitions[index].LevelSceneName);
 	}
 
 	static void Build()
