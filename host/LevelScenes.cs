@@ -89,9 +89,7 @@ public static class LevelScenes
 				trigger.size = new Vector3(4f, 4f, 4f);
 				spot.AddComponent<SkatePartyLetter>();
 			}
-			// The scene's serialised data: the level info's lighting block is never null in a scene.
-			if (name == "SkateLevelInfo") go.AddComponent<SkateLevelInfo>().lightingInfo = new RRLevelInfo.LightingInfo();
-			else go.AddComponent(Engine.FindType(name));
+			go.AddComponent(Engine.FindType(name));
 		}
 	}
 

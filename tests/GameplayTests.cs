@@ -7,7 +7,8 @@ using Xunit;
 
 /// <summary>
 /// Gameplay in a level scene: the boot, then the level opened as the level selection opens it, the
-/// intro, and the player's keys through the game's pad driver.
+/// intro, and the player's keys through the game's keyboard driver (W pushes, the down arrow ollies,
+/// the right arrow kicks).
 /// </summary>
 public class GameplayTests : IDisposable
 {
@@ -42,18 +43,11 @@ public class GameplayTests : IDisposable
 		return GameController.INSTANCE.engine;
 	}
 
-	/// <summary>A pad button plugs the pad in; the game's driver looks for pads every 120 frames.</summary>
-	static void PlugPad()
-	{
-		Program.Run("key JoystickButton0");
-		Engine.Run(4.1f);
-	}
-
-	/// <summary>Pushes off with the up arrow for a second and ollies with the space bar.</summary>
+	/// <summary>Pushes off for a second and ollies.</summary>
 	static void PushAndOllie()
 	{
-		Program.Run("key UpArrow 1");
-		Program.Run("key Space 0.2");
+		Program.Run("key W 1");
+		Program.Run("key DownArrow 0.2");
 	}
 
 	static string Hud(string path)
@@ -81,11 +75,12 @@ public class GameplayTests : IDisposable
 		Assert.Equal(GameState.PLAYING, CONST.GAME_STATE);
 		Assert.Null(GameObject.Find("BTN_RESUME"));
 
+		Program.Run("key W 1");
 		Program.Run("key Escape");
 		Engine.Run(0.5f);
 		Assert.Equal(GameState.PAUSED, CONST.GAME_STATE);
 		Assert.NotNull(GameObject.Find("BTN_RESUME"));
-		Program.Run("key Escape");
+		Program.Run("key Backspace");
 		Assert.Equal(GameState.PLAYING, CONST.GAME_STATE);
 	}
 
@@ -93,7 +88,6 @@ public class GameplayTests : IDisposable
 	public void TricksScoreTheirPointsAndASecondTrickInTheAirDoublesTheCombo()
 	{
 		Play(GameMode.FreeSkate);
-		PlugPad();
 		List<KeyValuePair<string, long>> started = new List<KeyValuePair<string, long>>();
 		List<long> banked = new List<long>();
 		Action<SkatingScoreHandler.SkatingTrick> onStart = t => started.Add(new KeyValuePair<string, long>(t.LocalizedText.Trim(), t.GetPoints()));
@@ -103,7 +97,7 @@ public class GameplayTests : IDisposable
 		try
 		{
 			PushAndOllie();
-			Program.Run("key JoystickButton1");
+			Program.Run("key RightArrow");
 			Engine.Run(0.5f);
 			Assert.Equal("Kickflip", Hud("TOP/TRICKS/UI_trickname_new").Trim());
 			Engine.Run(3f);
@@ -124,10 +118,9 @@ public class GameplayTests : IDisposable
 	public void AKickflipStillTurningWhenTheBoardLandsBailsAndTheComboIsLost()
 	{
 		Play(GameMode.FreeSkate);
-		PlugPad();
 		PushAndOllie();
 		Engine.Run(0.3f);
-		Program.Run("key JoystickButton1");
+		Program.Run("key RightArrow");
 		Assert.True(SkatingScoreHandler.INSTANCE.CurrentComboTotal > 0);
 		Engine.Run(2f);
 		Assert.Equal(1, SkatingScore.TRICK_BAILED);
@@ -140,7 +133,6 @@ public class GameplayTests : IDisposable
 	public void RidingThroughAPickupAndAPartyLetterRecordsThemOnTheProfileAndTheHud()
 	{
 		Play(GameMode.Career);
-		PlugPad();
 		SkateboardPlayerProfile profile = SkateboardPlayerProfileManager.Instance.GetCurrentProfile();
 		SkateboardLevelDefinition level = SkateboardGameDatabase.Instance.LevelDefinitions[0];
 		int truck = level.PickupDefinitions.FindIndex(p => p.PickupType == ePickupType.TRUCK);
@@ -148,7 +140,7 @@ public class GameplayTests : IDisposable
 		Assert.False(profile.GetPickupProgress(0, truck).isPickedUp);
 
 		// The first party letter lies 20 ahead of the start, the truck pickup 40 ahead.
-		Program.Run("key UpArrow 2");
+		Program.Run("key W 2");
 		Engine.Run(0.5f);
 		Assert.True(profile.GetPickupProgress(0, truck).isPickedUp);
 		Assert.Equal(1, profile.TotalItemsPickedUpForLevel(0));
@@ -161,7 +153,6 @@ public class GameplayTests : IDisposable
 	public void WhenTheCareerTimeRunsOutTheNoBailObjectiveIsRecordedAndTheLiteAppLeavesForTheUpgrade()
 	{
 		Play(GameMode.Career);
-		PlugPad();
 		PushAndOllie();
 		Engine.Run(3f);
 		long score = SkatingScoreHandler.INSTANCE.TotalScore;
@@ -198,7 +189,6 @@ public class GameplayTests : IDisposable
 		Engine.Reset();
 		Play(GameMode.FreeSkate);
 		CONST.APP_TYPE = AppType.full;
-		PlugPad();
 		PushAndOllie();
 		Engine.Run(3f);
 		long score = SkatingScoreHandler.INSTANCE.TotalScore;

@@ -1,7 +1,5 @@
 // Stand-in for the Unity engine: Input and the on-screen keyboard, fed by the host (keys held for a time,
-// text typed into the open keyboard). There are no touches here. A pad is plugged in from the host's first
-// press of one of its buttons (JoystickButton0-3); the default axes "Horizontal" and "Vertical" follow the
-// arrow and WASD keys, as in the engine's default input settings.
+// text typed into the open keyboard). There are no touches or joysticks here.
 using System.Collections.Generic;
 using System.Linq;
 
@@ -32,7 +30,6 @@ namespace UnityEngine
 		static readonly HashSet<KeyCode> s_down = new HashSet<KeyCode>();
 		static readonly HashSet<KeyCode> s_up = new HashSet<KeyCode>();
 		static readonly HashSet<KeyCode> s_held = new HashSet<KeyCode>();
-		static bool s_padPlugged;
 
 		public static Vector3 acceleration { get { return Vector3.zero; } }
 		public static Vector3 mousePosition { get { return Vector3.zero; } }
@@ -45,15 +42,13 @@ namespace UnityEngine
 		public static void PressKey(KeyCode key, int frames)
 		{
 			s_heldUntil[key] = Time.frameCount + Mathf.Max(1, frames);
-			if (key >= KeyCode.JoystickButton0 && key <= KeyCode.JoystickButton3) s_padPlugged = true;
 		}
 
-		/// <summary>A fresh start: no key held, no pad plugged in.</summary>
+		/// <summary>A fresh start: no key held.</summary>
 		internal static void Reset()
 		{
 			s_heldUntil.Clear();
 			s_held.Clear();
-			s_padPlugged = false;
 		}
 
 		internal static void BeginFrame()
@@ -87,14 +82,8 @@ namespace UnityEngine
 		public static bool GetKey(string name) { return GetKey(Named(name)); }
 		public static bool GetKeyDown(string name) { return GetKeyDown(Named(name)); }
 		public static bool GetKeyUp(string name) { return GetKeyUp(Named(name)); }
-		public static float GetAxis(string axisName)
-		{
-			if (axisName == "Horizontal") return (GetKey(KeyCode.RightArrow) || GetKey(KeyCode.D) ? 1f : 0f) - (GetKey(KeyCode.LeftArrow) || GetKey(KeyCode.A) ? 1f : 0f);
-			if (axisName == "Vertical") return (GetKey(KeyCode.UpArrow) || GetKey(KeyCode.W) ? 1f : 0f) - (GetKey(KeyCode.DownArrow) || GetKey(KeyCode.S) ? 1f : 0f);
-			return 0f;
-		}
-
-		public static string[] GetJoystickNames() { return s_padPlugged ? new[] { "Gamepad" } : new string[0]; }
+		public static float GetAxis(string axisName) { return 0f; }
+		public static string[] GetJoystickNames() { return new string[0]; }
 		public static bool GetMouseButton(int button) { return false; }
 		public static bool GetMouseButtonDown(int button) { return false; }
 		public static bool GetMouseButtonUp(int button) { return false; }
