@@ -37,7 +37,8 @@ namespace UnityEngine
 		/// <summary>The world box around the collider, or null for a shape with no volume here.</summary>
 		internal virtual Bounds? WorldBounds() { return null; }
 
-		public Rigidbody attachedRigidbody { get { return gameObject.GetComponentInParent<Rigidbody>(); } }
+		/// <summary>The rigidbody on the collider's object or above it, as the engine attaches it.</summary>
+		internal Rigidbody Body() { return gameObject.GetComponentInParent<Rigidbody>(); }
 	}
 
 	/// <summary>A box in the local space of its transform.</summary>
@@ -118,7 +119,7 @@ namespace UnityEngine
 				for (int j = i + 1; j < all.Count; j++)
 				{
 					Collider a = all[i], b = all[j];
-					Rigidbody ra = a.attachedRigidbody, rb = b.attachedRigidbody;
+					Rigidbody ra = a.Body(), rb = b.Body();
 					if ((a.isTrigger || b.isTrigger) && (ra != null || rb != null) && ra != rb && Overlap(a.WorldBounds().Value, b.WorldBounds().Value))
 					{
 						now.Add(new KeyValuePair<Collider, Collider>(a, b));
@@ -148,8 +149,8 @@ namespace UnityEngine
 		static void Tell(Collider self, Collider other, string message)
 		{
 			self.gameObject.SendMessage(message, other, SendMessageOptions.DontRequireReceiver);
-			Rigidbody body = self.attachedRigidbody;
-			if (body != null && body.gameObject != self.gameObject && self != null) body.gameObject.SendMessage(message, other, SendMessageOptions.DontRequireReceiver);
+			Rigidbody body = self.Body();
+			if (body != null && body.gameObject != self.gameObject) body.gameObject.SendMessage(message, other, SendMessageOptions.DontRequireReceiver);
 		}
 
 		static IEnumerable<RaycastHit> Hits(Ray ray, float radius, float maxDistance, int layerMask)
