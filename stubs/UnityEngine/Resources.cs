@@ -8,7 +8,8 @@
 //   .asset   a data asset: JSON filled into the public and [SerializeField] fields of its type (the
 //            type Load asks for, or the "$type" member), as the engine's JsonUtility does; a reference to
 //            an engine object (a prefab, a component on one, a texture) is the Resources path of that asset.
-//   .txt .xml .json .csv .bytes  a TextAsset;  .png .jpg .tga  a Texture2D;  .wav .ogg .mp3  an AudioClip;
+//   .txt .xml .json .csv .bytes  a TextAsset;  .png .jpg .tga  a Texture2D;  .wav .ogg .mp3  an AudioClip
+//            (one second long, or as long as a WAV header says);
 //   .mat  a Material. Art and sound files are blank placeholders. A missing file gives null.
 using System;
 using System.Collections;
@@ -81,10 +82,21 @@ namespace UnityEngine
 				case ".asset": return LoadData(File.ReadAllText(file), wanted);
 				case ".txt": case ".xml": case ".json": case ".csv": case ".bytes": return new TextAsset { text = File.ReadAllText(file) };
 				case ".png": case ".jpg": case ".tga": return new Texture2D();
-				case ".wav": case ".ogg": case ".mp3": return new AudioClip();
+				case ".wav": case ".ogg": case ".mp3": return new AudioClip { length = ClipLength(file) };
 				case ".mat": return new Material((Shader)null);
 			}
 			return null;
+		}
+
+		/// <summary>
+		/// A blank clip lasts one second, or as long as the header of a silent WAV file says: its data
+		/// size over its byte rate (the sound data itself may be left out).
+		/// </summary>
+		static float ClipLength(string file)
+		{
+			byte[] header = File.ReadAllBytes(file);
+			if (header.Length < 44 || header[0] != 'R' || header[1] != 'I') return 1f;
+			return (float)BitConverter.ToInt32(header, 40) / BitConverter.ToInt32(header, 28);
 		}
 
 		// ---- data assets ----
