@@ -44,6 +44,13 @@ namespace UnityEngine
 			s_heldUntil[key] = Time.frameCount + Mathf.Max(1, frames);
 		}
 
+		/// <summary>A fresh start: no key held.</summary>
+		internal static void Reset()
+		{
+			s_heldUntil.Clear();
+			s_held.Clear();
+		}
+
 		internal static void BeginFrame()
 		{
 			s_down.Clear();
