@@ -32,8 +32,8 @@ public static class LevelScenes
 
 	/// <summary>
 	/// The host's `level MODE [INDEX]`: does what the level selection (a scene with no controller in src) does
-	/// before it leaves, the game mode and the profile's current level, then opens the level's scene (the
-	/// tutorial's scene in Tutorial mode, as the menus that start the tutorial do).
+	/// before it leaves, the game mode and the profile's current level, then opens the level's scene; in the
+	/// Tutorial mode it opens the tutorial, as the menus' tutorial button does.
 	/// </summary>
 	public static void Play(string arg)
 	{
@@ -55,7 +55,9 @@ public static class LevelScenes
 		ground.center = new Vector3(0f, -0.5f, 0f);
 		ground.size = new Vector3(2000f, 1f, 2000f);
 		Obj("stopfallbox_box", null, 0f, -50f, 0f);
-		Obj("rail01", Obj("raildata", null).transform, 0f, 0.5f, 30f);
+		// One rail ahead of the start: its nodes, of which a grind runs between the inner ones.
+		Transform rails = Obj("raildata", null).transform;
+		for (int i = 0; i < 6; i++) Obj("rail0" + (i + 1), rails, 0f, 1f, 12f * i);
 		Obj("restart01", Obj("restart", null).transform);
 
 		// A skater spawns 5 below its start marker.
@@ -88,9 +90,7 @@ public static class LevelScenes
 				trigger.size = new Vector3(4f, 4f, 4f);
 				spot.AddComponent<SkatePartyLetter>();
 			}
-			// The scene's serialised data: the level info's lighting block is never null in a scene.
-			if (name == "SkateLevelInfo") go.AddComponent<SkateLevelInfo>().lightingInfo = new RRLevelInfo.LightingInfo();
-			else go.AddComponent(Engine.FindType(name));
+			go.AddComponent(Engine.FindType(name));
 		}
 	}
 

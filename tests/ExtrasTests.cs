@@ -99,11 +99,8 @@ public class ExtrasTests : IDisposable
 			Assert.Null(GameObject.Find("TRICK_LIST_PAGE_1_1280(Clone)"));
 			Assert.True(Shown("PAGES/2") && !Shown("PAGES/1"));
 
-			// A game pad plugged in (its first press), seen by the driver's periodic check, and pressed:
-			// the next page is the game pad's.
-			Program.Run("key JoystickButton3");
-			Engine.Run(4.1f);
-			Program.Run("key JoystickButton3");
+			// A key of a controller (the keyboard) pressed: the next page is the controller's.
+			Program.Run("key S");
 			Assert.Equal(eUIInputMode.GAMEPAD, CONST.GetInputMode());
 			Program.Run("tap BTN_NEXT_ARROW");
 			Assert.NotNull(GameObject.Find("TRICK_LIST_PAGE_3_GAMEPAD_1280(Clone)"));
@@ -127,8 +124,6 @@ public class ExtrasTests : IDisposable
 		SkateboardPlayerProfile profile = SkateboardPlayerProfileManager.Instance.GetCurrentProfile();
 		profile.IAPDoubleEXP = true;
 		long exp = profile.ProfileEXP;
-		Program.Run("key JoystickButton3");
-		Engine.Run(4.1f);
 		Program.Load(CONST.OPTION_MENU);
 		Program.Run("level Tutorial");
 		Program.Run("tap BUTTONS/BTN_NEXT_ARROW");
@@ -139,7 +134,7 @@ public class ExtrasTests : IDisposable
 
 		// Task 1 succeeds: the rider rides into the glowing area.
 		Program.Run("tap POPUP_LARGE/BTN_CLOSE");
-		Program.Run("key UpArrow 2");
+		Program.Run("key W 2");
 		Engine.Run(4f);
 		Assert.Equal(Language.Get("popup_sucessful_title"), Text("POPUP_LARGE/TITLE_TEXT"));
 		Assert.True(profile.TutorialTask1Complete);
@@ -161,14 +156,14 @@ public class ExtrasTests : IDisposable
 
 		// The tutorial's own pause (no pause menu) is left to the tutorial by cancel, start and back.
 		SkatingGUIHandler.INSTANCE.OnPauseGameTutorial();
-		string log = Printed("key JoystickButton1", "key Pause", "key Escape");
+		string log = Printed("key Backspace", "key Escape");
 		Assert.DoesNotContain("[exception]", log);
 		Assert.Equal(GameState.PAUSED, CONST.GAME_STATE);
 		SkatingGUIHandler.INSTANCE.OnResumeGameTutorial();
 
-		Program.Run("key UpArrow 1");
-		Program.Run("key Space 0.2");
-		Program.Run("key JoystickButton1");
+		Program.Run("key W 1");
+		Program.Run("key DownArrow 0.2");
+		Program.Run("key RightArrow");
 		Engine.Run(5f);
 		Assert.True(profile.TutorialTask2Complete);
 		Assert.Equal(Language.Get("popup_sucessful_title"), Text("POPUP_LARGE/TITLE_TEXT"));

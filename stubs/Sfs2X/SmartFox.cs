@@ -71,13 +71,28 @@ namespace Sfs2X
 			}
 		}
 
+		/// <summary>As the client's own test hook: the connection drops abruptly, as when the network goes.</summary>
+		public void KillConnection()
+		{
+			if (IsConnected)
+			{
+				LocalServer.Disconnect(this, "unknown");
+			}
+		}
+
 		public void InitUDP(string udpHost, int udpPort)
 		{
 			Raise(SFSEvent.UDP_INIT, "success", true);
 		}
 
+		/// <summary>As the client does, a request made while not connected is not sent: it is only logged.</summary>
 		public void Send(IRequest request)
 		{
+			if (!IsConnected)
+			{
+				Log(LogLevel.WARN, "Not connected: " + request.GetType().Name + " is not sent");
+				return;
+			}
 			Log(LogLevel.DEBUG, "Sending " + request.GetType().Name);
 			if (request is JoinRoomRequest)
 			{
