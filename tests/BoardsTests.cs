@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static View;
 
 /// <summary>The leaderboards and achievements screens, opened through the host after the boot.</summary>
 public class BoardsTests : IDisposable
@@ -26,17 +27,6 @@ public class BoardsTests : IDisposable
 		Engine.Reset();
 		CONST.APP_TYPE = m_appType;
 		Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
-	}
-
-	static SkateboardPlayerProfile Profile
-	{
-		get { return SkateboardPlayerProfileManager.Instance.GetCurrentProfile(); }
-	}
-
-	static string Text(string aPath)
-	{
-		GameObject go = GameObject.Find(aPath);
-		return go != null && go.activeInHierarchy ? go.GetComponent<SpriteText>().Text : null;
 	}
 
 	[Fact]

@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using UnityEngine;
 using Xunit;
+using static View;
 
 /// <summary>The extras menu, the trick list overlay and the tutorial, opened from the boot as a player reaches them.</summary>
 public class ExtrasTests : IDisposable
@@ -26,11 +27,6 @@ public class ExtrasTests : IDisposable
 	static bool Shown(string path)
 	{
 		return !GameObject.Find(path).GetComponent<SpriteText>().IsHidden();
-	}
-
-	static string Text(string path)
-	{
-		return GameObject.Find(path).GetComponent<SpriteText>().Text;
 	}
 
 	/// <summary>Runs the commands with the console captured, and gives what they printed.</summary>

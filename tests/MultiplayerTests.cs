@@ -9,6 +9,7 @@ using Sfs2X.Entities.Data;
 using Sfs2X.Requests;
 using UnityEngine;
 using Xunit;
+using static View;
 
 /// <summary>The multiplayer lobby and match, against the in-process server stand-in; the other player is a bare client of it.</summary>
 public class MultiplayerTests : IDisposable
@@ -112,12 +113,6 @@ public class MultiplayerTests : IDisposable
 		Program.Run("tap POPUP_LARGE/BTN_CLOSE");
 		Program.Run("tap " + tab);
 		Program.Run("tap POPUP_LARGE/BTN_CLOSE");
-	}
-
-	static string Text(string path)
-	{
-		GameObject go = GameObject.Find(path);
-		return go == null ? null : go.GetComponent<SpriteText>().Text;
 	}
 
 	static SmartFox Game { get { return SmartFoxConnection.Connection; } }

@@ -5,6 +5,7 @@ using System.Linq;
 using RRPlugin.MiraTec;
 using UnityEngine;
 using Xunit;
+using static View;
 
 /// <summary>The results screen after a session, the congrats screen and the local leaderboard, run from the boot.</summary>
 public class ResultsTests : IDisposable
@@ -33,8 +34,6 @@ public class ResultsTests : IDisposable
 		CongratsHandler.NEXT_SCENE = string.Empty;
 	}
 
-	static SkateboardPlayerProfile Profile { get { return SkateboardPlayerProfileManager.Instance.GetCurrentProfile(); } }
-
 	/// <summary>Ends a session with these scores as SkatingEngine.exit_game does, then opens the results screen.</summary>
 	static void EndSession(GameMode mode, long score, long combo, int partyLetters)
 	{
@@ -55,8 +54,6 @@ public class ResultsTests : IDisposable
 		for (; closed < 10 && PopUpController.GetInstance().IsPopupActive(); closed++) Program.Run("tap BTN_CLOSE");
 		return closed;
 	}
-
-	static string Text(string path) { return GameObject.Find(path).GetComponent<SpriteText>().Text; }
 
 	[Fact]
 	public void ACareerSessionAddsItsEXPObjectiveAndPartyLettersToTheProfileAndRollsTheCareerTotal()

@@ -3,6 +3,7 @@ using System.IO;
 using RRPlugin;
 using UnityEngine;
 using Xunit;
+using static View;
 
 /// <summary>The app-wide services: sounds, input, saved progress, cloud save and the daily reward, run from the host.</summary>
 public class ServicesTests : IDisposable
@@ -23,16 +24,6 @@ public class ServicesTests : IDisposable
 	{
 		RRPlugins.GetInstance().Cloud.SetModeForTest(RRCloud.eRRCloudMode.Disable, null);
 		Engine.Reset();
-	}
-
-	static SkateboardPlayerProfile Profile
-	{
-		get { return SkateboardPlayerProfileManager.Instance.GetCurrentProfile(); }
-	}
-
-	static string Text(string aPath)
-	{
-		return GameObject.Find(aPath).GetComponent<SpriteText>().Text;
 	}
 
 	[Fact]

@@ -4,6 +4,7 @@ using System.Linq;
 using RRPlugin;
 using UnityEngine;
 using Xunit;
+using static View;
 
 /// <summary>The skate shop (scene skate_shop) and the purchase results that PluginController applies.</summary>
 public class ShopTests : IDisposable
@@ -36,11 +37,7 @@ public class ShopTests : IDisposable
 		Environment.SetEnvironmentVariable("GAME_PREFS_DIR", m_prefsDir);
 	}
 
-	static SkateboardPlayerProfile Profile { get { return SkateboardPlayerProfileManager.Instance.GetCurrentProfile(); } }
-
 	static string Id(IAPKeys.ProductKeys aKey) { return PluginDatabase.Instance.GetProductDefinition(aKey).ProductKey; }
-
-	static string Text(string aPath) { return GameObject.Find(aPath).GetComponent<SpriteText>().Text; }
 
 	/// <summary>Opens the shop from the main menu and closes the first-purchase tip.</summary>
 	static void OpenShop()
