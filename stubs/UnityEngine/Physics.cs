@@ -112,17 +112,25 @@ namespace UnityEngine
 		/// <summary>The trigger contacts of one fixed step: enters and stays of the overlapping pairs, exits of the pairs that parted.</summary>
 		internal static void Step()
 		{
-			List<Collider> all = Engine.FindObjects(typeof(Collider)).Cast<Collider>().Where(c => c.enabled && c.WorldBounds() != null).ToList();
+			List<Collider> all = new List<Collider>();
+			List<Bounds> boxes = new List<Bounds>();
+			List<Rigidbody> bodies = new List<Rigidbody>();
+			foreach (Collider c in Engine.FindObjects(typeof(Collider)).Cast<Collider>())
+			{
+				Bounds? box = c.enabled ? c.WorldBounds() : null;
+				if (box == null) continue;
+				all.Add(c);
+				boxes.Add(box.Value);
+				bodies.Add(c.Body());
+			}
 			List<KeyValuePair<Collider, Collider>> now = new List<KeyValuePair<Collider, Collider>>();
 			for (int i = 0; i < all.Count; i++)
 			{
 				for (int j = i + 1; j < all.Count; j++)
 				{
-					Collider a = all[i], b = all[j];
-					Rigidbody ra = a.Body(), rb = b.Body();
-					if ((a.isTrigger || b.isTrigger) && (ra != null || rb != null) && ra != rb && Overlap(a.WorldBounds().Value, b.WorldBounds().Value))
+					if ((all[i].isTrigger || all[j].isTrigger) && (bodies[i] != null || bodies[j] != null) && bodies[i] != bodies[j] && Overlap(boxes[i], boxes[j]))
 					{
-						now.Add(new KeyValuePair<Collider, Collider>(a, b));
+						now.Add(new KeyValuePair<Collider, Collider>(all[i], all[j]));
 					}
 				}
 			}
