@@ -1206,6 +1206,7 @@ public class SessionResultHandler : UIController
 		{
 			SkateboardLocalLeaderboard.SaveLocalScore( currentProfile.ProfileName, CurrentLevelDefinition.LeaderboardUploadID, SkatingScore.TOTAL_SCORE.Data, Language.Get(CurrentCharacterDefinition.LeaderboardLocalizationKey));
 			SkateboardLocalLeaderboard.SaveLocalCombo( currentProfile.ProfileName, SkatingScore.BEST_COMBO.Data, Language.Get(CurrentCharacterDefinition.LeaderboardLocalizationKey));
+			SkateboardLocalLeaderboard.SaveLocalCareerScore( currentProfile.ProfileName, SkatingScore.CAREER_TOTAL.Data);
 		}
 	}
 	

@@ -132,5 +132,6 @@ public class ResultsTests : IDisposable
 		Assert.Equal(new long[] { 9000, 5000 }, scores.Cast<RecordTemplate>().Select(r => r.score));
 		Assert.All(scores.Cast<RecordTemplate>(), r => Assert.Equal(Profile.ProfileName, r.name));
 		Assert.Equal(new long[] { 900, 400 }, SkateboardLocalLeaderboard.GetLocalCombo().Cast<RecordTemplate>().Select(r => r.score));
+		Assert.Equal(new long[] { 14000, 5000 }, SkateboardLocalLeaderboard.GetLocalCareer().Cast<RecordTemplate>().Select(r => r.score));
 	}
 }
