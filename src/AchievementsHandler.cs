@@ -51,9 +51,9 @@ public class AchievementsHandler : UIController
 				Debug.LogError("No achievements!");
 				return 0;
 			}
-			// Slot count over achievement count, rounded up, plus one; e.g. 6 slots and 20
-			// achievements give ceil(0.3)+1 = 2 pages.
-			return (int) Mathf.Ceil((float)achievements.Length / (float) SkateboardGameDatabase.Instance.Achievements.Count) + 1;
+			// Achievement count over slot count, rounded up; e.g. 6 slots and 20
+			// achievements give ceil(3.33) = 4 pages.
+			return (int) Mathf.Ceil((float) SkateboardGameDatabase.Instance.Achievements.Count / (float)achievements.Length);
 		}
 	}
 	
