@@ -155,9 +155,9 @@ public class CameraSkate
 			// Set slide direction
 			if(m_skatingEngine.IsSwitched)
 			{
-				// The rate here is 0.12 per second against 12 in the other branch, so the switched
-				// slide drifts toward -5 100 times more slowly.
-				nodeToFollow.localPosition = new Vector3( Mathf.Max(nodeToFollow.localPosition.x-(12.0f*0.01f)*Time.deltaTime, -5.0f), nodeToFollow.localPosition.y, nodeToFollow.localPosition.z);
+				// The rate here is 12 per second, as in the other branch, so the switched
+				// slide drifts toward -5 at the same speed.
+				nodeToFollow.localPosition = new Vector3( Mathf.Max(nodeToFollow.localPosition.x-(12.0f*1.0f)*Time.deltaTime, -5.0f), nodeToFollow.localPosition.y, nodeToFollow.localPosition.z);
 			}
 			else
 			{
@@ -346,7 +346,7 @@ public class CameraSkate
 							if( Physics.Raycast( start, -targetPosition, out rayHitInfo, dist, (int)SkateboardGameplayDatabase.Instance.CameraCollisionLayerMask) )
 							{
 								// if ray cast distance is lower than the sphere cast's, means it's normal is pointing the inside, so we cannot use it
-								if( hitInfo.distance > 0 )
+								if( rayHitInfo.distance > 0 )
 								{
 									hitPoint = rayHitInfo.point; 
 									hitNormal = rayHitInfo.normal; 
