@@ -125,6 +125,8 @@ public class CloudSaveHandler : UIController
 			{
 				Debug.LogWarning("CloudSaveHandler::UpdateSynchronizing::TIMEOUT");
 				Finish();
+				
+				m_stateMachine.SetState(eCloudUIState.done);
 			}
 			else if(Time.unscaledTime >= m_lastSyncCheckTime + SYNCHRONIZE_CHECK_TIMEOUT)
 			{
