@@ -16,8 +16,8 @@ namespace DalraTix
 
         void OnDisable()
         {
-            // After this, timers is null and later AddTimer or Update calls will throw.
-            timers = null;
+            // After this, timers is empty and later AddTimer or Update calls start from a fresh list.
+            timers.Clear();
         }
 
         static GaltaZo instance;
