@@ -159,7 +159,7 @@ namespace Effects
             // 0.5 units in a 0.05 s frame is 10 units/s, and with maxBlurSpeed 20 that gives half
             // the target. This value persists through pass-through frames, so after the target
             // drops to zero one more frame runs here and brings it to zero.
-            m_blurAmount = Mathf.Lerp(0, m_blurTarget, ((transform.position - previousPosition).magnitude / maxBlurSpeed) / Time.deltaTime);
+            m_blurAmount = Time.deltaTime > 0 ? Mathf.Lerp(0, m_blurTarget, ((transform.position - previousPosition).magnitude / maxBlurSpeed) / Time.deltaTime) : m_blurAmount;
             previousPosition = transform.position;
 
             material.SetTexture("_MainTex", accumTexture);
