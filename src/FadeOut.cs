@@ -43,7 +43,7 @@ public class FadeOut : MonoBehaviour {
 				
 				alpha = Mathf.Clamp01(alpha);
 	
-				canvus.SetColor(new Color(c.r, c.g, c.b, alpha/2));
+				canvus.SetColor(new Color(c.r, c.g, c.b, alpha));
 			}else{
 				// Sets exactly 0 because timeLeft can pass zero between frames.
 				canvus.SetColor(new Color(c.r, c.g, c.b, 0));

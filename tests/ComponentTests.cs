@@ -53,7 +53,7 @@ public class ComponentTests : IDisposable
 		hud.SetFadeIn(1f);
 		Engine.Run(0.5f);
 		Assert.Equal(0f, fadeIn.color.a);
-		Assert.InRange(fadeOut.color.a, 0.2f, 0.3f);
+		Assert.InRange(fadeOut.color.a, 0.45f, 0.55f);
 		Assert.Null(reported);
 		Engine.Run(0.6f);
 		Assert.InRange(fadeIn.color.a, 0.5f, 0.7f);
