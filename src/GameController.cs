@@ -401,7 +401,8 @@ public class GameController : MonoBehaviour {
 	/// </summary>
 	public void ResumeGame()
 	{
-		if (CONST.GAME_MODE != GameMode.Tutorial)
+		if ((int)SkateboardPlayerProfileManager.Instance.GetCurrentProfile().MusicLevel != 0 && (int)SkateboardPlayerProfileManager.Instance.GetCurrentProfile().IsUsingOwnMusic == 0 &&
+		    CONST.GAME_MODE != GameMode.Tutorial)
         {
 			UISoundController.GetInstance().PlayGameMusic(m_musicTracks[s_randomInGameMusicIndices[s_inGameMusicIndex]], audioPlayerDidFinishPlayingEvent, false);
 		}
