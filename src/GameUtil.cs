@@ -161,7 +161,7 @@ public class GameUtil
 	public static float GetWorldToScreenRatio ()
     {
         Camera camera = ((UIManager)UIManager.instance).GetComponent<Camera>();	
-        return camera.orthographicSize / RRScreen.Height / 2;
+        return camera.orthographicSize * 2 / RRScreen.Height;
     }
 	
 	static public float ClampAngle ( float angle, float min, float max )
