@@ -23,9 +23,9 @@ public class KeyboardController : MonoBehaviour {
 	public bool done {
 		get { return m_done; }
 		set {
-			// Pulls back the displayed text, so the result is upper-cased and may still end in the
-			// cursor.
-			inputText = spInputText.Text;
+			// Drops a trailing blink cursor, so the result keeps the typed text and case.
+			if (inputText.EndsWith("|"))
+				inputText = inputText.Substring(0, inputText.Length - 1);
 			m_done = value;
 		}
 	}
