@@ -278,8 +278,7 @@ public class LeaderBoardHandler : UIController
                                     20f,
                                     lbinfoGO.transform.localPosition.z);
 
-        // Both panels are first placed at y = 20 and then sprung back to the saved y. The saved
-        // value comes from world position but is used as a local target.
+        // Both panels are first placed at y = 20 and then sprung back to their saved local y.
         iTween.MoveTo(lbinfoGO, iTween.Hash("y", lbinfoGOdefaultPos.y,
                                             "islocal", true,
                                             "time", simulationTime,
@@ -503,7 +502,7 @@ public class LeaderBoardHandler : UIController
         worldRankText = go.GetComponent<SpriteText>();
         worldRankText.Hide(true);
 
-        lbinfoGOdefaultPos = lbinfoGO.transform.position;		//PLAYTEST
+        lbinfoGOdefaultPos = lbinfoGO.transform.localPosition;		//PLAYTEST
     }
 
     /// <summary>
@@ -523,7 +522,7 @@ public class LeaderBoardHandler : UIController
         // turn it off at the beginning
         listGO.SetActive(false);
 
-        scoresGOdefaultPos = scoresGO.transform.position;		//PLAYTEST
+        scoresGOdefaultPos = scoresGO.transform.localPosition;		//PLAYTEST
     }
 
     /// <summary>
@@ -612,11 +611,12 @@ public class LeaderBoardHandler : UIController
         PlaySoundById(UISound.CONTINUE_SOUND);
 
         string prevScene = PlayerPrefs.GetString(CONST.KEY_PREV_SCENE, CONST.MAIN_MENU);
-        // When coming from the congrats screen, this branch only sets a local variable and loads
-        // nothing.
+        // When coming from the congrats screen, this branch loads the scene that opened the
+        // congrats screen.
         if (prevScene == CONST.CONGRATS)
         {
             prevScene = CongratsHandler.PREV_SCENE;
+            StartCoroutine(LoadLevelByName(prevScene));
         }
         else
         {
