@@ -119,8 +119,8 @@ public class MultiPlayerUIHandler : UIController
 
     // The default positions are read after layout and before the slide-in moves the panels
     // off-screen, because the tween uses them as its targets.
-    m_connectGOdefaultPos = m_connectGO.transform.position;
-    m_settingsPanelGOdefaultPos = m_settingsPanelGO.transform.position;
+    m_connectGOdefaultPos = m_connectGO.transform.localPosition;
+    m_settingsPanelGOdefaultPos = m_settingsPanelGO.transform.localPosition;
 
     String prevScene = PlayerPrefs.GetString( CONST.KEY_PREV_SCENE, CONST.MAIN_MENU );
     // Coming back from these scenes, the slide-in waits for the transition effect. From any other
