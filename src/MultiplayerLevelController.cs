@@ -8,6 +8,11 @@ public class MultiplayerLevelController : MultiPrefabController
 	{
 		if( m_currentPrefab != null )
 		{
+			if( this.IsInvoking("DestroyLastPrefab") )
+			{
+				this.CancelInvoke("DestroyLastPrefab");
+				DestroyLastPrefab();
+			}
 			m_lastPrefab = m_currentPrefab;
 			if( aTween )
 			{
