@@ -1,11 +1,13 @@
 using UnityEngine;
 using System.Collections;
+using System.Collections.Generic;
 
 public class NetController : MonoBehaviour {
 	public delegate void Callback( WWW www );
 
 	private bool hasCanceled;
 	private WWW currentRequest;
+	private HashSet<WWW> canceledRequests = new HashSet<WWW>();
 
 	private static NetController instance = null;
 
@@ -29,17 +31,20 @@ public class NetController : MonoBehaviour {
 
 		yield return www;
 
-		// A cancel while waiting sets this flag and disposes the request, so the callback is
+		// A cancel while waiting records this request and disposes it, so the callback is
 		// skipped and never receives a disposed object.
-		if( !hasCanceled ) {
+		if( !canceledRequests.Remove( www ) ) {
 			callBackFunc( www );
 		}
-		currentRequest = null;
+		if( currentRequest == www ) {
+			currentRequest = null;
+		}
 	}
 
 	public void CancelRequest() {
 		if( currentRequest != null ) {
 			hasCanceled = true;
+			canceledRequests.Add( currentRequest );
 			currentRequest.Dispose();
 			currentRequest = null;
 		}
