@@ -640,6 +640,7 @@ public class PopUpController : UIController
 		{
 			largeBodyText.Text = "\n" + txtMsg;
 			largeTitleText.Text = title;
+			largeCostText.gameObject.SetActive(false);
 		}
 		
 		targetMono = callBackMono;
@@ -710,6 +711,7 @@ public class PopUpController : UIController
 		{
 			largeBodyText.Text = "\n" + txtMsg;
 			largeTitleText.Text = title;
+			largeCostText.gameObject.SetActive(false);
 		}
 		
 		targetMono = callBackMono;
@@ -900,6 +902,7 @@ public class PopUpController : UIController
 	    largeBodyText.Text = "\n" + txtMsg;
         largeTitleText.Text = title;
 		largePtsText.Text = string.Empty;
+		largeCostText.gameObject.SetActive(false);
 		
 		targetMono = callBackMono;
 		targetConfirmFunc = onConfirm;
@@ -1517,8 +1520,8 @@ public class PopUpController : UIController
 		}
 		
 		// Truncation runs every step, whatever the popup type. With maxTextLength 12,
-		// "PLAYERNAME123" becomes "PLAYERNAME12". The cut happens before the keyboard result is
-		// read below, so a fresh keyboard result is only cut on the following step.
+		// "PLAYERNAME123" becomes "PLAYERNAME12". The keyboard result read below is cut the
+		// same way as soon as it is copied.
 		if(textInput.Length > maxTextLength)
 		{
 			textInput = textInput.Substring(0, maxTextLength);
@@ -1532,6 +1535,10 @@ public class PopUpController : UIController
 		{
 			try{
 			textInput = keyboard.text.Replace(" ", string.Empty);
+			if(textInput.Length > maxTextLength)
+			{
+				textInput = textInput.Substring(0, maxTextLength);
+			}
 			if(singleInputText != null)
 			{
 				singleInputText.Text = textInput.ToUpper();
