@@ -31,6 +31,19 @@ public abstract class RRControllerBase
     /// </summary>
     protected float m_fLastNavigateTime;
     protected bool m_hadActivity;
+
+    protected static bool HasNamedJoystick(string[] names)
+    {
+        for (int i = 0; i < names.Length; i++)
+        {
+            if (!string.IsNullOrEmpty(names[i]))
+            {
+                return true;
+            }
+        }
+        return false;
+    }
+
     #region Unity Input event declaration
 
     // Controller events

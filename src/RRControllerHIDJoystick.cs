@@ -105,14 +105,14 @@ public class RRControllerHIDJoystick : RRControllerBase
             string[] controllerNames = Input.GetJoystickNames();
             // A pad was just found. Control switches to this controller before listeners get
             // OnActive.
-            if (!m_isConnected && controllerNames != null && controllerNames.Length > 0)
+            if (!m_isConnected && controllerNames != null && HasNamedJoystick(controllerNames))
             {
                 m_isConnected = true;
                 RRInput.Instance.SetController(Type());
                 OnActive(Type());
             }
             //user disnonnect the controller, but has plug-in keyboard or using touch pad
-            else if (m_isConnected && controllerNames != null && controllerNames.Length == 0)
+            else if (m_isConnected && controllerNames != null && !HasNamedJoystick(controllerNames))
             {
                 m_isConnected = false;
                 // The pad is gone. Control goes to another controller, and no OnInactive is raised
