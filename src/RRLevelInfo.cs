@@ -138,11 +138,11 @@ public class RRLevelInfo : MonoBehaviour {
 		}
 	}
 	/// <summary>
-	/// Clears the singleton on disable, even when a newer instance has already taken its place.
+	/// Clears the singleton on disable, unless a newer instance has already taken its place.
 	/// </summary>
 	protected virtual void OnDisable ()
 	{
-		if (Application.isPlaying) {
+		if (Application.isPlaying && instance == this) {
 			instance = null;
 		}
 	}
