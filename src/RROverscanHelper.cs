@@ -50,6 +50,11 @@ public static class RROverscanHelper
             if (RRCameraDrawOverscan.IsOutOfBounds(uiCamera, component.renderer.bounds))
             {
                 int INFINITELOOPPREVENTION = 0;
+                if (scale <= 0.1f)
+                {
+                    Debug.LogError("Cannot compute best scale for overscan!", component.renderer.gameObject);
+                    return;
+                }
                 do
                 {
                     // Each pass shrinks by 0.01 and stops at 0.1; after 50 steps in one pass the
@@ -227,7 +232,7 @@ public static class RROverscanHelper
 
             if (aCamera.WorldToScreenPoint(aRenderer.bounds.center).x < Screen.width / 2f)
             {
-                movementDelta = new Vector3(0.1f, 0f, 0f);
+                movementDelta = new Vector3(-0.1f, 0f, 0f);
             }
             else
             {
@@ -249,14 +254,14 @@ public static class RROverscanHelper
         {
             Vector3 movementDelta = Vector3.zero;
 
-            // The Y step sign is the reverse of the X step for the same screen half.
+            // The Y step shrinks the renderer in either screen half, like the X step.
             if (aCamera.WorldToScreenPoint(aRenderer.bounds.center).y < Screen.height / 2f)
             {
                 movementDelta = new Vector3(0f, -0.1f, 0f);
             }
             else
             {
-                movementDelta = new Vector3(0f, 0.1f, 0f);
+                movementDelta = new Vector3(0f, -0.1f, 0f);
             }
 
             aRenderer.transform.localScale = new Vector3(aRenderer.transform.localScale.x, aRenderer.transform.localScale.y + movementDelta.y, aRenderer.transform.localScale.z);
