@@ -17,6 +17,11 @@ public class ShoeController : MultiPrefabController
 			// Keep a reference to the outgoing shoe, because m_currentPrefab is replaced further
 			// down and DestroyLastPrefab needs to find the old one, whether it runs now or after
 			// the tween.
+			if( m_lastPrefab != null )
+			{
+				CancelInvoke( "DestroyLastPrefab" );
+				DestroyLastPrefab();
+			}
 			m_lastPrefab = m_currentPrefab;
 			
 			// Should do a tween off screen, then once we have finished, destroy ourselves
