@@ -931,6 +931,7 @@ public class SkateShopHandler : UIController
 	{
 		if(m_wantedToWatch && RRPlugins.GetInstance().MediationController != null)
 		{
+			m_wantedToWatch = false;
 			if (RRMediationController.INSTANCE != null)
 			{
 				UIManager.instance.UnlockInput(false);
@@ -954,6 +955,7 @@ public class SkateShopHandler : UIController
 	{
 		if(m_wantedToWatch)
 		{
+			m_wantedToWatch = false;
 			UIManager.instance.UnlockInput(false);
 			UISoundController.GetInstance().PlayUIMusic(false);
 			
@@ -972,6 +974,7 @@ public class SkateShopHandler : UIController
 	
 	void MediationController_videoAdRequestCancelledEvent ()
 	{
+		m_wantedToWatch = false;
 		UISoundController.GetInstance().PlayUIMusic(false);
 		ClearVideoInputLock();
 		
