@@ -102,7 +102,7 @@ public abstract class SkateboardAchievementProgress
 
 			// When the quality setting skips in-game reporting, the report happens here at
 			// collection time.
-			if( !SkateboardQualitySettings.Instance.GetCurrentQuality().UnlockAchievementDuringGame.GetValue(CONST.GAME_MODE) )
+			if( achievement != null && !SkateboardQualitySettings.Instance.GetCurrentQuality().UnlockAchievementDuringGame.GetValue(CONST.GAME_MODE) )
 			{
 				UnlockOnceNatively(achievement);
 			}
