@@ -22,6 +22,8 @@ public class SkateboardPlayerProfile
     public static System.Action OnObjectiveUnlock;
 
     private SkateboardPlayerProfileData data;
+    // When play time was last counted; not saved, so the time the game is closed is not counted.
+    private DateTime m_playTimeCounted = DateTime.Now;
     #endregion
 
 
@@ -891,18 +893,15 @@ public class SkateboardPlayerProfile
     }
 
     /// <summary>
-    /// The levelIndex argument is unused. The nested loops count every picked-up entry once per
-    /// list element, so n entries with k picked give n×k. Example: 5 entries with 2 picked give 10.
+    /// The levelIndex argument is unused. Every picked-up entry is counted once, so n entries with
+    /// k picked give k. Example: 5 entries with 2 picked give 2.
     /// </summary>
     public int TotalPickedItem(int levelIndex)
     {
         int totalItemsPickedUp = 0;
         for (int i = 0; i < data.pickupProgresses.Count; i++)
         {
-            for (int j = 0; j < data.pickupProgresses.Count; j++)
-            {
-                totalItemsPickedUp += this.data.pickupProgresses[j].isPickedUp ? 1 : 0;
-            }
+            totalItemsPickedUp += this.data.pickupProgresses[i].isPickedUp ? 1 : 0;
         }
         return totalItemsPickedUp;
 	}
@@ -1304,14 +1303,15 @@ public class SkateboardPlayerProfile
             this.data.cloudData = new SkateboardPlayerCloudData();
         }
         
-        // Only the Seconds component of the span is added, which is 0 to 59 and ignores whole
-        // minutes and hours. Example: a span of 2 minutes 5 seconds adds 5.
-        TimeSpan elapsedTimeSinceLastSave = DateTime.Now - this.data.cloudData.SomeDate;
-        this.data.cloudData.TotalSecondsPlayed += elapsedTimeSinceLastSave.Seconds;
+        // The whole span is added in seconds, including minutes and hours. Example: a span of
+        // 2 minutes 5 seconds adds 125.
+        TimeSpan elapsedTimeSinceLastSave = DateTime.Now - this.m_playTimeCounted;
+        this.data.cloudData.TotalSecondsPlayed += (float)elapsedTimeSinceLastSave.TotalSeconds;
         this.data.cloudData.DeviceName = SystemInfo.deviceModel;
         // The timestamp is reset after the elapsed time is taken, so the next save measures from
         // this save.
         this.data.cloudData.SomeDate = DateTime.Now;
+        this.m_playTimeCounted = this.data.cloudData.SomeDate;
         this.data.cloudData.AddGUIDToHistory(aSaveGuid);
         // Serialization happens after the cloud fields are updated, so the saved XML carries the
         // new GUID, device and time.
