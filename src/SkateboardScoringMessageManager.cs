@@ -139,7 +139,7 @@ public class SkateboardScoringMessageManager : MonoBehaviour
 			else
 			{
 				// The queue is capped near six: when it already holds more than five, it is sorted
-				// by priority and the entry at index 0 is dropped before the add.
+				// by priority and the lowest-priority entry at the end is dropped before the add.
 				if(m_arMessages.Count > 5)
 				{
 					m_arMessages.Sort(delegate(SkateboardScoringMessage lhs, SkateboardScoringMessage rhs)
@@ -147,7 +147,7 @@ public class SkateboardScoringMessageManager : MonoBehaviour
 						return lhs.Type.CompareTo(rhs.Type);
 					});
 					
-					m_arMessages.RemoveAt(0);
+					m_arMessages.RemoveAt(m_arMessages.Count - 1);
 				}
 				
 				m_arMessages.Add(message);
@@ -162,7 +162,7 @@ public class SkateboardScoringMessageManager : MonoBehaviour
 					return lhs.Type.CompareTo(rhs.Type);
 				});
 				
-				m_arMessages.RemoveAt(0);
+				m_arMessages.RemoveAt(m_arMessages.Count - 1);
 			}
 			
 			m_arMessages.Add(message);
