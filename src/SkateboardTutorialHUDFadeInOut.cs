@@ -37,6 +37,7 @@ public class SkateboardTutorialHUDFadeInOut : MonoBehaviour
 	/// </summary>
 	public void ForceFadeOut()
 	{
+		iTween.Stop(gameObject);
 		fadeState = eFadeState.Out;
 
 		canvus.GetComponent<Renderer>().material.SetColor("_Color" , new Color(1f , 1f , 1f , 0f));
@@ -53,6 +54,7 @@ public class SkateboardTutorialHUDFadeInOut : MonoBehaviour
 
 	public void ForceFadeIn()
 	{
+		iTween.Stop(gameObject);
 		fadeState = eFadeState.In;
 		
 		canvus.GetComponent<Renderer>().material.SetColor("_Color" , new Color(1f , 1f , 1f , 1f));
