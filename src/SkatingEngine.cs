@@ -2896,7 +2896,7 @@ public class SkatingEngine : MonoBehaviour {
 						break;
                     case "trick4L":
 						m_trickType = eTrickType.trick;
-                        myStat = "trick4R";
+                        myStat = "trick4L";
                         nextAnim = "popshoveit_BS";
                         isOkToInterrupt = false;
                         isPlaying = true;
