@@ -1872,18 +1872,18 @@ public class SkatingGUIHandler :MonoBehaviour
                 float tiltRotation = CONST.MIN_ROTATION;
                 float curveInput = GetTruckCurveEvaluation(Mathf.Abs(accel.x));
 
-                // Inside the dead zone the smoothing rate becomes zero, which freezes
-                // m_tiltRotation rather than zeroing it; tiltRotation set here is overwritten by
-                // the Lerp below.
+                // Inside the dead zone the target rotation is zero, so m_tiltRotation eases back
+                // to zero.
                 if (Mathf.Abs(accel.x) <= CONST.ACCEL_DEAD_ZONE)
                 {
-                    rotationSmooth = 0;
                     tiltRotation = 0;
                 }
-
-                // Maps curve output 0..1 onto MIN..MAX rotation; curveInput 0.5 gives the
-                // midpoint.
-                tiltRotation = Mathf.Lerp(CONST.MIN_ROTATION, CONST.MAX_ROTATION, curveInput);
+                else
+                {
+                    // Maps curve output 0..1 onto MIN..MAX rotation; curveInput 0.5 gives the
+                    // midpoint.
+                    tiltRotation = Mathf.Lerp(CONST.MIN_ROTATION, CONST.MAX_ROTATION, curveInput);
+                }
                 m_tiltRotation = Mathf.Lerp(m_tiltRotation, Mathf.Sign(accel.x) * tiltRotation, Time.deltaTime * rotationSmooth);
                 gScript.vRot = gScript.camSkate.CamboxRoot.transform.eulerAngles.y + m_tiltRotation;
                 gScript.PressureX = Mathf.Abs(accel.x);
