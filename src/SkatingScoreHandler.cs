@@ -1125,6 +1125,7 @@ public class SkatingScoreHandler : MonoBehaviour
         gCurrentTrick = "none";
         gCurTrick.Reset();
         gCurCombo.Data = 0;
+        gComboToBank.Data = 0;
         gComboMultiplier = 0;
         trick_count = 0;
         UIpoints_roller.SetCurrentCombo(0, gTotalScore.Data);
@@ -1262,6 +1263,7 @@ public class SkatingScoreHandler : MonoBehaviour
 
 		comboTrickQueue.Clear();
         ResetTrickScoreVariables();
+        gComboToBank.Data = 0;
         PrevTrickText = gTrickString;
 
     }
