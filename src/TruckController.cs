@@ -9,6 +9,11 @@ public class TruckController : MultiPrefabController
     {
         if (m_currentPrefab != null)
         {
+            if (m_lastPrefab != null)
+            {
+                CancelInvoke("DestroyLastPrefab");
+                DestroyLastPrefab();
+            }
             m_lastPrefab = m_currentPrefab;
             if (aTween)
             {
