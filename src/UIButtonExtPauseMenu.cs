@@ -98,9 +98,9 @@ public class UIButtonExtPauseMenu : MonoBehaviour
 		|| ptr.evt == POINTER_INFO.INPUT_EVENT.MOVE    
 	    || ptr.evt == POINTER_INFO.INPUT_EVENT.DRAG)
 		{
-			// Hover is set only from None, so a press counts only on a button that has not been
-			// set to Normal yet.
-			if(state == eButtonState.None)
+			// Hover is set only from Normal, so a press counts only on a button that has a
+			// current state shown.
+			if(state == eButtonState.Normal)
 			{
 				SetHover();
 			}
