@@ -115,7 +115,7 @@ public class UIButtonGesture : MonoBehaviour
                 ptr.evt == POINTER_INFO.INPUT_EVENT.DRAG)
             {
 				lastEvent = ptr.evt;
-                if (state == eButtonState.None)
+                if (state == eButtonState.None || state == eButtonState.Normal)
                 {
                     SetHover();
                 }
