@@ -109,7 +109,7 @@ public class RRControllerAmazon : RRControllerBase
             // Only the edges matter: SetController and OnActive run once on connect, and
             // SetAnotherController runs once on disconnect, never again on each poll while the
             // state holds.
-            if (false == m_isConnected && nameList != null && nameList.Length > 0)
+            if (false == m_isConnected && nameList != null && HasNamedJoystick(nameList))
             {
                 m_isConnected = true;
 
@@ -119,7 +119,7 @@ public class RRControllerAmazon : RRControllerBase
                 // call delegate
                 OnActive(Type());
             }
-            else if (true == m_isConnected && nameList != null && nameList.Length == 0)
+            else if (true == m_isConnected && nameList != null && !HasNamedJoystick(nameList))
             {
                 m_isConnected = false;
 

@@ -84,7 +84,7 @@ public class RRControllerJoystick : RRControllerBase {
 			// holds until a real array is returned.
 			if (!m_isConnected
 				&& arJoystickNames != null
-				&& arJoystickNames.Length > 0)
+				&& HasNamedJoystick(arJoystickNames))
 			{
 				m_isConnected 						= true;
 				// Taking over as the current controller happens only on the
@@ -94,7 +94,7 @@ public class RRControllerJoystick : RRControllerBase {
 			}
 			else if (m_isConnected
 				&& arJoystickNames != null
-				&& arJoystickNames.Length == 0)
+				&& !HasNamedJoystick(arJoystickNames))
 			{
 				m_isConnected						= false;
 				// On removal input is handed to another controller type; this instance then stops
