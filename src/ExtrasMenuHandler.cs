@@ -219,7 +219,7 @@ public class ExtrasMenuHandler : UIController
         titleGO = Utils.FindChildByName(prefabGO, "TITLE_TEXT");
         titleText = titleGO.GetComponent<SpriteText>();
         titleGOdefaultPos = titleGO.transform.position;
-        photoGOdefaultPos = photosGO.transform.position;
+        photoGOdefaultPos = photosGO.transform.localPosition;
 
         // The title is moved back inside the overscan area every time its text changes, since a
         // new width can push it over the edge.
@@ -249,8 +249,6 @@ public class ExtrasMenuHandler : UIController
         photosGO.transform.localPosition = new Vector3(photosGO.transform.localPosition.x, xOffSet,
                 photosGO.transform.localPosition.z);
 
-        // iTween gets the y of a world position but animates in local space ("islocal"). The two
-        // agree only when the parent has no offset.
         iTween.MoveTo(photosGO, iTween.Hash("y", photoGOdefaultPos.y, "islocal",
             true, "time", simulationTime, "easeType", "spring"));
     }
