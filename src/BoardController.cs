@@ -10,6 +10,11 @@ public class BoardController : MultiPrefabController
 	{
 		if (m_currentPrefab != null)
 		{
+			if (m_lastPrefab != null)
+			{
+				CancelInvoke("DestroyLastPrefab");
+				DestroyLastPrefab();
+			}
 			m_lastPrefab = m_currentPrefab;
 			if (aTween)
 			{

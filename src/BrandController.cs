@@ -19,6 +19,11 @@ public class BrandController : MultiPrefabController
 			
 			if(m_currentPrefab != null)
 			{
+				if (m_lastPrefab != null)
+				{
+					CancelInvoke("DestroyLastPrefab");
+					DestroyLastPrefab();
+				}
 				m_lastPrefab = m_currentPrefab;
 
 				if(aTween)

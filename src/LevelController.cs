@@ -12,6 +12,11 @@ public class LevelController : MultiPrefabController
         {
             // The outgoing prefab is kept in m_lastPrefab so it can be destroyed once its
             // slide-out finishes.
+            if (m_lastPrefab != null)
+            {
+                CancelInvoke("DestroyLastPrefab");
+                DestroyLastPrefab();
+            }
             m_lastPrefab = m_currentPrefab;
             
             if(aTween)

@@ -12,6 +12,11 @@ public class WheelController : MultiPrefabController
 		{
 			// The outgoing prefab is kept in m_lastPrefab so DestroyLastPrefab can remove it once
 			// its tween ends.
+			if (m_lastPrefab != null)
+			{
+				CancelInvoke("DestroyLastPrefab");
+				DestroyLastPrefab();
+			}
 			m_lastPrefab = m_currentPrefab;
 			if(aTween)
 			{
