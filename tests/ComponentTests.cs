@@ -174,6 +174,13 @@ public class ComponentTests : IDisposable
 			Assert.Null(shown("BRAND_BLAST"));
 			Assert.Equal(2f, shown(boards[1]).transform.localPosition.y, 3);
 			Assert.Equal(1f, shown("BRAND_OSIRIS").transform.localPosition.x, 3);
+
+			// A second swap before the first one's tween ends takes the item in between away too.
+			board.DisplayBoard(0, true, 6f, 0.5f);
+			board.DisplayBoard(2, true, 6f, 0.5f);
+			Engine.Run(0.6f);
+			Assert.Null(shown(boards[0]));
+			Assert.Null(shown(boards[1]));
 		}
 		finally
 		{

@@ -23,5 +23,12 @@ public class EngineTests : IDisposable
 		Engine.Run(0.2f);
 		Assert.Equal(1, fired);
 		Assert.False(timer.bActive);
+
+		// The timers' object goes with a scene; a timer made after that still runs.
+		UnityEngine.Object.Destroy(GaltaZo.Instance.gameObject);
+		Engine.Frame();
+		new WellaVan(0.5f, () => fired++);
+		Engine.Run(0.6f);
+		Assert.Equal(2, fired);
 	}
 }

@@ -115,6 +115,52 @@ public class GameplayTests : IDisposable
 	}
 
 	[Fact]
+	public void ABankedComboIsNotBankedAgainWhenALaterDelayedTrickIsDropped()
+	{
+		Play(GameMode.FreeSkate);
+		PushAndOllie();
+		Program.Run("key RightArrow");
+		Engine.Run(3f);
+		long total = SkatingScoreHandler.INSTANCE.TotalScore;
+		Assert.True(total > 0);
+
+		// The kickflip's delay ends with the skater no longer in it, so it gives nothing.
+		SkatingScoreHandler.INSTANCE.compute_base_score("trick3");
+		Engine.Run(2f);
+		Assert.Equal(total, SkatingScoreHandler.INSTANCE.TotalScore);
+	}
+
+	[Fact]
+	public void AnOllieWithTheLeftKeyIsTheBacksideShoveIt()
+	{
+		Play(GameMode.FreeSkate);
+		Program.Run("key W 1");
+		Input.PressKey(KeyCode.DownArrow, 12);
+		Input.PressKey(KeyCode.A, 16);
+		Engine.Run(0.7f);
+		Assert.Equal("trick4L", GameController.INSTANCE.engine.MyStat);
+	}
+
+	[Fact]
+	public void AFullMessageQueueDropsItsLowestPriorityMessage()
+	{
+		Play(GameMode.Career);
+		SkateboardScoringMessageManager messages = SkatingScoreHandler.INSTANCE.MessageManager;
+		messages.ClearAllMessages();
+		messages.QueueMessage(new SkateboardScoringMessage("ACHIEVEMENT", SkateboardScoringMessage.eMessageType.achievement, 0, SkateboardScoringMessage.eMessageEffect.none));
+		messages.QueueMessage(new SkateboardScoringMessage("OBJECTIVE", SkateboardScoringMessage.eMessageType.objective, 0, SkateboardScoringMessage.eMessageEffect.none));
+		for (int i = 0; i < 6; i++)
+			messages.QueueMessage(new SkateboardScoringMessage("PICKUP" + i, SkateboardScoringMessage.eMessageType.pickup, 0, SkateboardScoringMessage.eMessageEffect.none));
+		HashSet<string> shown = new HashSet<string>();
+		for (int i = 0; i < 60; i++)
+		{
+			Engine.Run(0.5f);
+			shown.UnionWith(Program.Texts().Where(t => t.Contains("LARGE_MESSAGE: ")).Select(t => t.Substring(t.IndexOf(": ") + 2)));
+		}
+		Assert.Contains("OBJECTIVE", shown);
+	}
+
+	[Fact]
 	public void AKickflipStillTurningWhenTheBoardLandsBailsAndTheComboIsLost()
 	{
 		Play(GameMode.FreeSkate);
