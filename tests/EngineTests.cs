@@ -13,10 +13,10 @@ public class EngineTests : IDisposable
 	public void Dispose() { Engine.Reset(); }
 
 	[Fact]
-	public void GaltaZoFiresAWellaVanTimerFromTheEngineUpdate()
+	public void TheTimerManagerFiresATimerFromTheEngineUpdate()
 	{
 		int fired = 0;
-		WellaVan timer = new WellaVan(0.5f, () => fired++);
+		Timer timer = new Timer(0.5f, () => fired++);
 
 		Engine.Run(0.4f);
 		Assert.Equal(0, fired);
@@ -25,9 +25,9 @@ public class EngineTests : IDisposable
 		Assert.False(timer.bActive);
 
 		// The timers' object goes with a scene; a timer made after that still runs.
-		UnityEngine.Object.Destroy(GaltaZo.Instance.gameObject);
+		UnityEngine.Object.Destroy(TimerManager.Instance.gameObject);
 		Engine.Frame();
-		new WellaVan(0.5f, () => fired++);
+		new Timer(0.5f, () => fired++);
 		Engine.Run(0.6f);
 		Assert.Equal(2, fired);
 	}

@@ -3,7 +3,7 @@ using System;
 
 namespace DalraTix
 {
-    public class WellaVan
+    public class Timer
     {
         public bool bLooping;
         public bool bTimerFinished = false;
@@ -24,25 +24,25 @@ namespace DalraTix
         private System.Action action;
 
         // AutoTick can't be changed after timer initialization!
-        public WellaVan(float TimerLength, System.Action Action, int LoopCount = 0, bool AutoTick = true)
+        public Timer(float TimerLength, System.Action Action, int LoopCount = 0, bool AutoTick = true)
         {
             action = Action;
             Init(TimerLength, LoopCount, AutoTick);
         }
 
-        public WellaVan(float TimerLength, System.Action Action, bool IsCountUpTimer, int LoopCount = 0, bool AutoTick = true)
+        public Timer(float TimerLength, System.Action Action, bool IsCountUpTimer, int LoopCount = 0, bool AutoTick = true)
         {
             action = Action;
             Init(TimerLength, LoopCount, AutoTick, IsCountUpTimer);
         }
 
         // Inheritance constructor
-        protected WellaVan(float TimerLength, int LoopCount, bool AutoTick)
+        protected Timer(float TimerLength, int LoopCount, bool AutoTick)
         {
             Init(TimerLength, LoopCount, AutoTick);
         }
 
-        protected WellaVan(float TimerLength, int LoopCount, bool AutoTick, bool IsCountUpTimer)
+        protected Timer(float TimerLength, int LoopCount, bool AutoTick, bool IsCountUpTimer)
         {
             Init(TimerLength, LoopCount, AutoTick, IsCountUpTimer);
         }
@@ -167,13 +167,13 @@ namespace DalraTix
         public void Start()
         {
             bPaused = false;
-            // Auto-ticking timers register with the GaltaZo singleton; reading Instance creates
+            // Auto-ticking timers register with the TimerManager singleton; reading Instance creates
             // its object if it does not exist yet.
-            if (bAutoTick == true && GaltaZo.Instance)
+            if (bAutoTick == true && TimerManager.Instance)
             {
                 bActive = true;
                 bTimerFinished = false;
-                GaltaZo.Instance.AddTimer(this);
+                TimerManager.Instance.AddTimer(this);
             }
             else if (bAutoTick == false)
             {
@@ -183,7 +183,7 @@ namespace DalraTix
         }
 
         /// <summary>
-        /// GaltaZo drops inactive timers after its next update, so a stopped auto timer must be
+        /// TimerManager drops inactive timers after its next update, so a stopped auto timer must be
         /// started again to tick.
         /// </summary>
         public void Stop()
@@ -217,20 +217,20 @@ namespace DalraTix
     /// The base class is built before this body runs, so Start is called before action and arg1 are
     /// set; only Tick reads them.
     /// </summary>
-    public class WellaVan<T1> : WellaVan
+    public class Timer<T1> : Timer
     {
         private Action<T1> action;
         protected T1    arg1;
 
 
-        public WellaVan(float TimerLength, Action<T1> Action, T1 Arg1, int LoopCount = 0, bool AutoTick = true)
+        public Timer(float TimerLength, Action<T1> Action, T1 Arg1, int LoopCount = 0, bool AutoTick = true)
             : base(TimerLength, LoopCount, AutoTick)
         {
             action = Action;
             arg1 = Arg1;
         }
 
-        public WellaVan(float TimerLength, Action<T1> Action, T1 Arg1, bool IsCountUpTimer, int LoopCount = 0, bool AutoTick = true)
+        public Timer(float TimerLength, Action<T1> Action, T1 Arg1, bool IsCountUpTimer, int LoopCount = 0, bool AutoTick = true)
             : base(TimerLength, LoopCount, AutoTick, IsCountUpTimer)
         {
             action = Action;
@@ -238,11 +238,11 @@ namespace DalraTix
         }
 
         // Inheritance constructor
-        protected WellaVan(float TimerLength, int LoopCount, bool AutoTick)
+        protected Timer(float TimerLength, int LoopCount, bool AutoTick)
             : base(TimerLength, LoopCount, AutoTick)
         { }
 
-        protected WellaVan(float TimerLength, int LoopCount, bool AutoTick, bool IsCountUpTimer)
+        protected Timer(float TimerLength, int LoopCount, bool AutoTick, bool IsCountUpTimer)
             : base(TimerLength, LoopCount, AutoTick, IsCountUpTimer)
         { }
 
@@ -253,12 +253,12 @@ namespace DalraTix
         }
     }
 
-    public class WellaVan<T1, T2> : WellaVan<T1>
+    public class Timer<T1, T2> : Timer<T1>
     {
         private Action<T1, T2> action;
         protected T2 arg2;
         
-        public WellaVan(float TimerLength, Action<T1, T2> Action, T1 Arg1, T2 Arg2, int LoopCount = 0, bool AutoTick = true)
+        public Timer(float TimerLength, Action<T1, T2> Action, T1 Arg1, T2 Arg2, int LoopCount = 0, bool AutoTick = true)
             : base(TimerLength, LoopCount, AutoTick)
         {
             action = Action;
@@ -266,7 +266,7 @@ namespace DalraTix
             arg2 = Arg2;
         }
 
-        public WellaVan(float TimerLength, Action<T1, T2> Action, T1 Arg1, T2 Arg2, bool IsCountUpTimer, int LoopCount = 0, bool AutoTick = true)
+        public Timer(float TimerLength, Action<T1, T2> Action, T1 Arg1, T2 Arg2, bool IsCountUpTimer, int LoopCount = 0, bool AutoTick = true)
             : base(TimerLength, LoopCount, AutoTick, IsCountUpTimer)
         {
             action = Action;
@@ -275,11 +275,11 @@ namespace DalraTix
         }
 
         // Inheritance constructor
-        protected WellaVan(float TimerLength, int LoopCount, bool AutoTick)
+        protected Timer(float TimerLength, int LoopCount, bool AutoTick)
             : base(TimerLength, LoopCount, AutoTick)
         { }
 
-        protected WellaVan(float TimerLength, int LoopCount, bool AutoTick, bool IsCountUpTimer)
+        protected Timer(float TimerLength, int LoopCount, bool AutoTick, bool IsCountUpTimer)
             : base(TimerLength, LoopCount, AutoTick, IsCountUpTimer)
         { }
 
@@ -290,12 +290,12 @@ namespace DalraTix
         }
     }
 
-    public class WellaVan<T1, T2, T3> : WellaVan<T1, T2>
+    public class Timer<T1, T2, T3> : Timer<T1, T2>
     { 
         private Action<T1, T2, T3> action;
         protected T3 arg3;
         
-        public WellaVan(float TimerLength, Action<T1, T2, T3> Action, T1 Arg1, T2 Arg2, T3 Arg3, int LoopCount = 0, bool AutoTick = true)
+        public Timer(float TimerLength, Action<T1, T2, T3> Action, T1 Arg1, T2 Arg2, T3 Arg3, int LoopCount = 0, bool AutoTick = true)
             : base(TimerLength, LoopCount, AutoTick)
         {
             action = Action;
@@ -304,7 +304,7 @@ namespace DalraTix
             arg3 = Arg3;
         }
 
-        public WellaVan(float TimerLength, Action<T1, T2, T3> Action, T1 Arg1, T2 Arg2, T3 Arg3, bool IsCountUpTimer, int LoopCount = 0, bool AutoTick = true)
+        public Timer(float TimerLength, Action<T1, T2, T3> Action, T1 Arg1, T2 Arg2, T3 Arg3, bool IsCountUpTimer, int LoopCount = 0, bool AutoTick = true)
             : base(TimerLength, LoopCount, AutoTick, IsCountUpTimer)
         {
             action = Action;
@@ -314,11 +314,11 @@ namespace DalraTix
         }
 
         // Inheritance constructor
-        protected WellaVan(float TimerLength, int LoopCount, bool AutoTick)
+        protected Timer(float TimerLength, int LoopCount, bool AutoTick)
             : base(TimerLength, LoopCount, AutoTick)
         { }
 
-        protected WellaVan(float TimerLength, int LoopCount, bool AutoTick, bool IsCountUpTimer)
+        protected Timer(float TimerLength, int LoopCount, bool AutoTick, bool IsCountUpTimer)
             : base(TimerLength, LoopCount, AutoTick, IsCountUpTimer)
         { }
 
@@ -329,13 +329,13 @@ namespace DalraTix
         }
     }
 
-    public class WellaVan<T1, T2, T3, T4> : WellaVan<T1, T2, T3>
+    public class Timer<T1, T2, T3, T4> : Timer<T1, T2, T3>
     {
 
         private Action<T1, T2, T3, T4> action;
         protected T4 arg4;
 
-        public WellaVan(float TimerLength, Action<T1, T2, T3, T4> Action, T1 Arg1, T2 Arg2, T3 Arg3, T4 Arg4, int LoopCount = 0, bool AutoTick = true)
+        public Timer(float TimerLength, Action<T1, T2, T3, T4> Action, T1 Arg1, T2 Arg2, T3 Arg3, T4 Arg4, int LoopCount = 0, bool AutoTick = true)
             : base(TimerLength, LoopCount, AutoTick)
         {
             action = Action;
@@ -345,7 +345,7 @@ namespace DalraTix
             arg4 = Arg4;
         }
 
-        public WellaVan(float TimerLength, Action<T1, T2, T3, T4> Action, T1 Arg1, T2 Arg2, T3 Arg3, T4 Arg4, bool IsCountUpTimer, int LoopCount = 0, bool AutoTick = true)
+        public Timer(float TimerLength, Action<T1, T2, T3, T4> Action, T1 Arg1, T2 Arg2, T3 Arg3, T4 Arg4, bool IsCountUpTimer, int LoopCount = 0, bool AutoTick = true)
             : base(TimerLength, LoopCount, AutoTick, IsCountUpTimer)
         {
             action = Action;
@@ -356,11 +356,11 @@ namespace DalraTix
         }
 
         // Inheritance constructor
-        protected WellaVan(float TimerLength, int LoopCount, bool AutoTick)
+        protected Timer(float TimerLength, int LoopCount, bool AutoTick)
             : base(TimerLength, LoopCount, AutoTick)
         { }
 
-        protected WellaVan(float TimerLength, int LoopCount, bool AutoTick, bool IsCountUpTimer)
+        protected Timer(float TimerLength, int LoopCount, bool AutoTick, bool IsCountUpTimer)
             : base(TimerLength, LoopCount, AutoTick, IsCountUpTimer)
         { }
 

@@ -4,9 +4,9 @@ using System;
 
 namespace DalraTix
 {
-    public class GaltaZo : MonoBehaviour
+    public class TimerManager : MonoBehaviour
     {
-        static List<WellaVan> timers = new List<WellaVan>();
+        static List<Timer> timers = new List<Timer>();
 
         void OnEnable()
         {
@@ -20,21 +20,21 @@ namespace DalraTix
             timers.Clear();
         }
 
-        static GaltaZo instance;
-        public static GaltaZo Instance
+        static TimerManager instance;
+        public static TimerManager Instance
         {
             get
             {
                 if (!instance)
                 {
-                    GameObject wellavan = new GameObject("GaltaZo", typeof(GaltaZo));
-                    instance = wellavan.GetComponent<GaltaZo>();
+                    GameObject managerObject = new GameObject("TimerManager", typeof(TimerManager));
+                    instance = managerObject.GetComponent<TimerManager>();
                 }
                 return instance;
             }
         }
 
-        public void AddTimer(WellaVan newTimer)
+        public void AddTimer(Timer newTimer)
         {
             if (!timers.Contains(newTimer))
             {
@@ -42,7 +42,7 @@ namespace DalraTix
             }
         }
 
-        public void RemoveTimer(WellaVan oldTimer)
+        public void RemoveTimer(Timer oldTimer)
         {
             while (timers.Contains(oldTimer))
             {
