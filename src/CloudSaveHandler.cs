@@ -22,7 +22,7 @@ public class CloudSaveHandler : UIController
 	private Transform m_cloudSaveBG;
 	private GameObject cloudBG = null;
 	
-	private MiraTec.MitaNix<eCloudUIState> m_stateMachine = new MiraTec.MitaNix<eCloudUIState>();
+	private MiraTec.RRStateMachine<eCloudUIState> m_stateMachine = new MiraTec.RRStateMachine<eCloudUIState>();
 	private enum eCloudUIState
 	{
 		synchronizing = 0, 

@@ -9,7 +9,7 @@ public class RRIntroController : UIController {
 		init,
 		videos,
 	}
-	MitaNix<eState> m_stateMachine = new MitaNix<eState>();
+	RRStateMachine<eState> m_stateMachine = new RRStateMachine<eState>();
 
 	public RRIntroController() { }
 	public override void Awake() {

@@ -3,7 +3,7 @@ using System;
 namespace RRPlugin.MiraTec
 {
 	/// <summary>
-	/// One state of a MitaNix state machine: what runs when it is entered, on each update and when it is
+	/// One state of an RRStateMachine: what runs when it is entered, on each update and when it is
 	/// left. Any of the three may be null.
 	/// </summary>
 	public class RRState

@@ -1,21 +1,20 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System;
-using QuaroFen = RRPlugin.MiraTec.RRState;
 
 namespace RRPlugin.MiraTec
 {
 /*
  *  This should really only be used for main classes, or for smaller encapsulated statemachines that don't need night level serialisation support
  */
-	public class MitaNix<E> where E : struct, IConvertible
+	public class RRStateMachine<E> where E : struct, IConvertible
 	{
-		Dictionary<E,QuaroFen> m_states = new Dictionary<E, QuaroFen>();
+		Dictionary<E,RRState> m_states = new Dictionary<E, RRState>();
 		E m_currentState;
 		int m_setStateCount = 0;
 		float m_stateInitTime = 0;
 		
-		public MitaNix()
+		public RRStateMachine()
 		{
 		}
 		
@@ -28,7 +27,7 @@ namespace RRPlugin.MiraTec
 		/// Null until SetState has run once; afterwards it throws if the current key was never
 		/// added.
 		/// </summary>
-		public QuaroFen CurrentState
+		public RRState CurrentState
 		{
 			get
 			{ 
@@ -54,7 +53,7 @@ namespace RRPlugin.MiraTec
 			get{ return UnityEngine.Time.unscaledTime - StateInitTime;}
 		}
 		
-		public void AddState( E aKey , QuaroFen aState )
+		public void AddState( E aKey , RRState aState )
 		{	
 			m_states[ aKey ] = aState;
 		}
@@ -72,12 +71,12 @@ namespace RRPlugin.MiraTec
 			}
 			else
 			{
-                // iterate over all MitaNix states - should be at least 1, else name the missing state in the console
+                // iterate over all RRStateMachine states - should be at least 1, else name the missing state in the console
 				foreach( var state in Enum.GetValues(typeof(E) ))
 				{
 					if( !m_states.ContainsKey( (E)state ) )
 					{
-						UnityEngine.Debug.LogError( "Missing QuaroFen for MitaNix state:"+ state.ToString() );
+						UnityEngine.Debug.LogError( "Missing RRState for RRStateMachine state:"+ state.ToString() );
 					}
 				}
 			}
