@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using PrireNex = RRPlugin;
 
 /// <summary>
 /// Per-session controller: builds the local skater, opponent model, pickups, objectives and
@@ -374,7 +373,7 @@ public class GameController : MonoBehaviour {
                 RRPlugin.RRPlugins.GetInstance() != null &&
                 RRPlugin.RRPlugins.GetInstance().MediationController != null &&
                 RRPlugin.RRPlugins.GetInstance().MediationController.IsImplemented() &&
-                false == (PrireNex.RREtcetera.IsAmazonTV() || PrireNex.RREtcetera.IsGoogleTV()) );
+                false == (RRPlugin.RREtcetera.IsAmazonTV() || RRPlugin.RREtcetera.IsGoogleTV()) );
     }
     
     /// <summary>
