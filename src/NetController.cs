@@ -5,7 +5,6 @@ using System.Collections.Generic;
 public class NetController : MonoBehaviour {
 	public delegate void Callback( WWW www );
 
-	private bool hasCanceled;
 	private WWW currentRequest;
 	private HashSet<WWW> canceledRequests = new HashSet<WWW>();
 
@@ -26,7 +25,6 @@ public class NetController : MonoBehaviour {
 	}
 
 	public IEnumerator Call( WWW www, Callback callBackFunc ) {
-		hasCanceled = false;
 		currentRequest = www;
 
 		yield return www;
@@ -43,7 +41,6 @@ public class NetController : MonoBehaviour {
 
 	public void CancelRequest() {
 		if( currentRequest != null ) {
-			hasCanceled = true;
 			canceledRequests.Add( currentRequest );
 			currentRequest.Dispose();
 			currentRequest = null;
