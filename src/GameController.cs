@@ -89,8 +89,8 @@ public class GameController : MonoBehaviour {
 		
 		// Log Events
 		Utils.LogEventWithParameter("CharacterSelect","CharacterName",SkateboardGameDatabase.Instance.CharacterDefinitions[SkateboardPlayerProfileManager.Instance.GetCurrentProfile().CurrentCharacterIndex].Name);
-		Utils.LogEventWithParameter("ShoeSelect", "ShoeName",SkateboardGameDatabase.Instance.CharacterDefinitions[SkateboardPlayerProfileManager.Instance.GetCurrentProfile().GetShoeByCharacter(SkateboardPlayerProfileManager.Instance.GetCurrentProfile().CurrentCharacterIndex)].Name);
-		Utils.LogEventWithParameter("OutfitSelect","OutfitName",SkateboardGameDatabase.Instance.CharacterDefinitions[SkateboardPlayerProfileManager.Instance.GetCurrentProfile().GetOutFitByCharacter(SkateboardPlayerProfileManager.Instance.GetCurrentProfile().CurrentCharacterIndex)].Name);
+		Utils.LogEventWithParameter("ShoeSelect", "ShoeName",SkateboardGameDatabase.Instance.ShoeDefinitions[SkateboardPlayerProfileManager.Instance.GetCurrentProfile().GetShoeByCharacter(SkateboardPlayerProfileManager.Instance.GetCurrentProfile().CurrentCharacterIndex)].Name);
+		Utils.LogEventWithParameter("OutfitSelect","OutfitName",SkateboardGameDatabase.Instance.CharacterDefinitions[SkateboardPlayerProfileManager.Instance.GetCurrentProfile().CurrentCharacterIndex].OutfitDefinitions[SkateboardPlayerProfileManager.Instance.GetCurrentProfile().GetOutFitByCharacter(SkateboardPlayerProfileManager.Instance.GetCurrentProfile().CurrentCharacterIndex)].Name);
 		if(CONST.GAME_MODE == GameMode.MultiPlayer)		
 			Utils.LogEventWithParameter("LocationSelect","LocationName",SkateboardGameDatabase.Instance.LevelDefinitions[SkateboardPlayerProfileManager.Instance.GetCurrentProfile().CurrentMultiplayerLevelIndex].Name);
 		else

@@ -58,7 +58,20 @@ public class GameplayTests : IDisposable
 	[Fact]
 	public void CareerSessionStartsAfterTheIntroAndPausesByTapAndByKey()
 	{
-		Play(GameMode.Career);
+		TextWriter console = Console.Out;
+		StringWriter log = new StringWriter();
+		Console.SetOut(log);
+		try
+		{
+			Play(GameMode.Career);
+		}
+		finally
+		{
+			Console.SetOut(console);
+		}
+		// The start logs the rider's shoe and outfit by their own names.
+		Assert.Contains("ShoeSelect ShoeName=SHOE_DEFAULT", log.ToString());
+		Assert.Contains("OutfitSelect OutfitName=ZOEY_A", log.ToString());
 		Assert.Equal(GameState.PLAYING, CONST.GAME_STATE);
 		Assert.Equal("0", Hud("TOP/SCORE/UI_score"));
 		string time = Hud("TOP/UI_timer");
