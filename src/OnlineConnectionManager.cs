@@ -471,9 +471,8 @@ public class OnlineConnectionManager : UIController
         if (success)
         {
             smartFox.Send(new LoginRequest(string.Empty, string.Empty, zone));
+            OnNetworkConnected();
         }
-
-        OnNetworkConnected();
     }
 
     protected static void OnNetworkDisconnected()

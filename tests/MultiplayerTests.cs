@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
 using Sfs2X;
 using Sfs2X.Core;
 using Sfs2X.Entities;
@@ -152,11 +153,18 @@ public class MultiplayerTests : IDisposable
 	[Fact]
 	public void HostingAnUnlockedCourseSendsHostGameWaitsTwentySecondsThenOffersToTryAgain()
 	{
+		int connected = 0;
+		Action count = () => connected++;
+		OnlineConnectionManager.EventNetworkConnected += count;
 		OpenLobby("TOGGLE_HOST");
 		Assert.Equal(Language.Get("track_select_military_base_title"), Text("HOSTMODE/LOCATION_NAME_TEXT"));
 
 		Program.Run("tap BTN_CONTINUE");
 		Engine.Run(1f);
+		// A refused connection is not reported as connected.
+		OnlineConnectionManager.INSTANCE.OnConnection((BaseEvent)Activator.CreateInstance(typeof(BaseEvent), BindingFlags.Instance | BindingFlags.NonPublic, null, new object[] { SFSEvent.CONNECTION, new Hashtable { { "success", false } } }, null));
+		OnlineConnectionManager.EventNetworkConnected -= count;
+		Assert.Equal(1, connected);
 
 		Assert.True(Game.LastJoinedRoom.IsGame);
 		Assert.Contains(Game.MySelf.Name, Game.LastJoinedRoom.Name);
