@@ -45,8 +45,8 @@ public class ShaderLightMapData : MonoBehaviour
     // used for storing actual data during play mode
     private Vector4               lmShaderWorldPosition;
     /// <summary>
-    /// Size adds absolute coordinates, so it equals end minus start only when the locators sit on
-    /// opposite sides of the origin per axis; for example start x -10 and end x 30 gives 40.
+    /// Size is the distance between the locators per axis; for example start x 10 and end x 30
+    /// gives 20.
     /// </summary>
     private Vector4               lmShaderWorldSize;
     private Texture2D             texture;
@@ -65,7 +65,7 @@ public class ShaderLightMapData : MonoBehaviour
         // Both locators must exist in the scene or GameObject.Find returns null and this throws.
         Vector3 _end = GameObject.Find(locatorEndName).transform.position;
         lmShaderWorldPosition = new Vector4(_start.x, 0.0f, _start.z, 0.0f);
-        lmShaderWorldSize =     new Vector4(Mathf.Abs(_start.x) + Mathf.Abs(_end.x), 0.0f, Mathf.Abs(_start.z) + Mathf.Abs(_end.z), 0.0f);
+        lmShaderWorldSize =     new Vector4(Mathf.Abs(_end.x - _start.x), 0.0f, Mathf.Abs(_end.z - _start.z), 0.0f);
 
 
         // A delay lets listeners that subscribe in their own Awake or Start be present before the

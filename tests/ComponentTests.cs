@@ -254,4 +254,22 @@ public class ComponentTests : IDisposable
 		sprite.Text = "the quick brown fox";
 		Assert.Equal("wn fox", mesh.text);
 	}
+
+	[Fact]
+	public void LightMapDataSendsTheSpanBetweenItsLocators()
+	{
+		new GameObject("LOC_START").transform.position = new Vector3(10f, 0f, 20f);
+		new GameObject("LOC_END").transform.position = new Vector3(30f, 0f, 60f);
+		ShaderLightMapData data = Make("CHAR_LIGHTMAP", null).AddComponent<ShaderLightMapData>();
+		data.locatorStartName = "LOC_START";
+		data.locatorEndName = "LOC_END";
+		ShaderLMDataStructure? sent = null;
+		LightMapShaderEventHandler receive = (sender, d) => sent = d;
+		ShaderLightMapData.OnLightMapShaderInitialized += receive;
+		data.gameObject.SetActive(true);
+		Engine.Run(0.1f);
+		ShaderLightMapData.OnLightMapShaderInitialized -= receive;
+		Assert.Equal(new Vector4(10f, 0f, 20f, 0f), sent.Value.lmWorldPos);
+		Assert.Equal(new Vector4(20f, 0f, 40f, 0f), sent.Value.lmWorldSize);
+	}
 }
