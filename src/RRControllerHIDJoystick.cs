@@ -20,6 +20,7 @@ public class RRControllerHIDJoystick : RRControllerBase
     private const string c_szGrind = "joystick button 3"; // Y - Xbox 360 Gamepad
     private const string c_szGrabFront = "joystick button 2"; // X - Xbox 360 Gamepad
     private const string c_szGrabBack = "joystick button 1"; // B - Xbox 360 Gamepad
+    private const string c_szStart = "joystick button 7"; // Start - Xbox 360 Gamepad
 
     private const string c_szUpperLeftAxisHor = "Horizontal";
     private const string c_szUpperLeftAxisVert = "Vertical";
@@ -191,7 +192,7 @@ public class RRControllerHIDJoystick : RRControllerBase
             case RRInput.eKey.Action8: // pause menu
                 // Pause and Return also count as the pause button, so a keyboard can open the
                 // menu.
-                return Input.GetKey(KeyCode.Pause) || Input.GetKey(KeyCode.Return);
+                return Input.GetKey(c_szStart) || Input.GetKey(KeyCode.Pause) || Input.GetKey(KeyCode.Return);
 
             default:
                 return false;
@@ -213,7 +214,7 @@ public class RRControllerHIDJoystick : RRControllerBase
             case RRInput.eKey.Action6://grind
                 return Input.GetKeyUp(c_szGrind);
             case RRInput.eKey.Action8://pause menu
-                return Input.GetKeyUp(KeyCode.Pause) || Input.GetKeyUp(KeyCode.Return);
+                return Input.GetKeyUp(c_szStart) || Input.GetKeyUp(KeyCode.Pause) || Input.GetKeyUp(KeyCode.Return);
             default:
                 return false;
         }
@@ -234,7 +235,7 @@ public class RRControllerHIDJoystick : RRControllerBase
             case RRInput.eKey.Action6://grind
                 return Input.GetKeyDown(c_szGrind);
             case RRInput.eKey.Action8://pause menu
-                return Input.GetKeyDown(KeyCode.Pause) || Input.GetKeyDown(KeyCode.Return);
+                return Input.GetKeyDown(c_szStart) || Input.GetKeyDown(KeyCode.Pause) || Input.GetKeyDown(KeyCode.Return);
             default:
                 return false;
         }
