@@ -118,9 +118,9 @@ public class RRCameraDrawOverscan : MonoBehaviour
 
     private void DrawLine(Vector2 from, Vector2 to, Color col)
     {
-        // The material pass is set inside the Begin/End block for each line.
-        GL.Begin(GL.LINES);
+        // The material pass is set before the Begin/End block of each line.
         this.m_lineMat.SetPass(0);
+        GL.Begin(GL.LINES);
         GL.Color(col);
         // Lines are drawn at a fixed depth of 10 from the camera.
         GL.Vertex3(from.x, from.y, Z_DISTANCE_FROM_CAMERA);
