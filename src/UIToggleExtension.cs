@@ -75,8 +75,7 @@ public class UIToggleExtension : MonoBehaviour
 	void Update()
 	{
 		bool isHover = false;
-		// Only polls while no state is set; once SetNormal or SetHover runs, this stops.
-		if(m_canHover && state==eButtonState.None)
+		if(m_canHover)
 		{
 			// A pointer still sitting where DetectIdleTouch saved it does not count as hover, so
 			// hover needs the pointer to move.
