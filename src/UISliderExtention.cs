@@ -169,7 +169,8 @@ public class UISliderExtention : MonoBehaviour
     {
 		if (ptr.evt == POINTER_INFO.INPUT_EVENT.PRESS)
 		{
-			if ((m_scriptToCall != null) && (m_methodToCallOnBegan != string.Empty))
+			// Update already sends the begin callback for a press inside the touch rectangle.
+			if ((m_scriptToCall != null) && (m_methodToCallOnBegan != string.Empty) && !m_touchRect.Contains(ptr.devicePos))
 			{
 				m_scriptToCall.SendMessage(m_methodToCallOnBegan, m_slider.Value, SendMessageOptions.DontRequireReceiver);
 			}
