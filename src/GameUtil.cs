@@ -184,10 +184,9 @@ public class GameUtil
         // The casts truncate fractions, so 125.7 seconds gives min 2 and sec 5 and reads "02:05".
         int min = (int)currentTime / 60;
         int sec = (int)currentTime % 60;
-        float milli = currentTime * 1000; 
-        // The fractional part uses modulo 99, so it stays within two digits (0..98) and is not a
-        // true millisecond value.
-        milli = (int)milli % 99;
+        // The third field is hundredths of the current second, not milliseconds.
+        float milli = currentTime * 100; 
+        milli = (int)milli % 100;
         string secString = sec.ToString();
         
         if (secString.Length < 2)
